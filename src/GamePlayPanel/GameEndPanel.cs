@@ -1,0 +1,122 @@
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+
+public class GameEndPanel : MonoBehaviour
+{
+    public Text playernameT;
+    public Text timeT;
+    public Text isDoneT;
+    public Text mapNameT;
+    public Slider mapStarS;
+    public InputField talkIF;
+    public List<GameObject> winShow = new List<GameObject>();
+
+    public Text bestName;
+
+    public Text bestTalk;
+    public Text bestTime;
+
+    float gameTime;
+    bool isDone;
+    int bestStar = 5;
+
+
+
+    bool isBest;
+    public void ShowPanel(string _n, float _t, bool _isD, string _mn)
+    {
+        this.gameObject.SetActive(true);
+        ShowData(_n, _t, _isD, _mn);
+    }
+
+
+
+    public void OnClickClosePanel()
+    {
+        SaveData();
+        this.gameObject.SetActive(false);
+    }
+
+
+    void ShowData(string _n, float _t, bool _isD, string _mn)
+    {
+        gameTime = _t;
+        isDone = _isD;
+
+        playernameT.text = _n;
+
+        float msec = gameTime % 60;
+        int sec = (int)(gameTime / 60);
+        int min = sec / 60;
+        timeT.text = min.ToString("00") + ":" + sec.ToString("00") + ":" + msec.ToString("00.000");
+
+        isDoneT.text = isDone ? "是" : "否";
+        mapNameT.text = _mn;
+
+        SavePencilLine.MLine ml = SavePencilLine.GetSaveMapInfo(_mn);
+        if (ml != null && ml.bestTimer != 0f && ml.bestTimer < _t)
+        {
+            bestName.text = ml.bestPlayerName;
+            bestTalk.text = ml.talk;
+            float msec2 = ml.bestTimer % 60;
+            int sec2 = (int)(ml.bestTimer / 60);
+            int min2 = sec2 / 60;
+            bestTime.text = min2.ToString("00") + ":" + sec2.ToString("00") + ":" + msec2.ToString("00.000");
+
+            isBest = false;
+
+
+            for (int i = 0; i < winShow.Count; i++)
+            {
+                winShow[i].SetActive(false);
+            }
+        }
+        else if (isDone)
+        {
+            for (int i = 0; i < winShow.Count; i++)
+            {
+                winShow[i].SetActive(true);
+            }
+            isBest = true;
+            bestName.text = _n;
+            bestTalk.text = talkIF.text;
+            bestTime.text = timeT.text;
+        }
+        else
+        {
+            bestTime.text = string.Empty;
+            bestTalk.text = string.Empty;
+            bestName.text = string.Empty;
+            isBest = false;
+        }
+        if (ml != null)
+        {
+            mapStarS.value = bestStar = ml.star;
+        }
+
+
+
+    }
+
+    public void UpdateBestTalk()
+    {
+        if (isBest)
+        {
+            bestTalk.text = talkIF.text;
+        }
+    }
+
+    void SaveData()
+    {
+        CancelInvoke("UpdateBestTalk");
+
+        if (isBest)
+        {
+            SavePencilLine sPl = new SavePencilLine();
+
+            sPl.UpdateMapChallInfo(mapNameT.text, playernameT.text, talkIF.text, Mathf.RoundToInt((mapStarS.value + bestStar) / 2), gameTime);
+        }
+
+    }
+}

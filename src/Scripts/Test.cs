@@ -1,0 +1,23 @@
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+public class Test: MonoBehaviour
+{
+    public Transform A;
+    public Transform a;
+    private void Update()
+    {
+
+    }
+
+
+    private void OnDrawGizmos()
+    {
+        if(A != null && a != null)
+        {
+            
+            print("[A," + A.position + "][a," + a.position + "," + A.worldToLocalMatrix.MultiplyVector(a.position) + ",]");
+        }
+
+    }
+}
