@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using UnityTools;
 
 public class FootGenerater : MonoBehaviour {
     public List<GameObject> footPrefabs = new List<GameObject>();

@@ -4,7 +4,6 @@ using UnityEngine.SceneManagement;
 using System;
 using System.Collections;
 using UnityEngine.UI;
-using UnityEngine.Rendering;
 
 public class PlayerController : MonoBehaviour {
     private bool IsTouchUI {
