@@ -11,6 +11,11 @@ namespace UnityEngine
         public static float unscaledDeltaTime { get; private set; }
         public static float time { get; private set; }
         public static float timeSinceLevelLoad { get; internal set; }
+        internal static void Reset()
+        {
+            timeScale = 1;
+            deltaTime = unscaledDeltaTime = time = timeSinceLevelLoad = 0;
+        }
         internal static void Advance(float frame)
         {
             unscaledDeltaTime = frame;
@@ -49,6 +54,13 @@ namespace UnityEngine
         public static void SetMouse(Vector3 screenPosition) { mousePosition = screenPosition; }
         public static void SetButton(bool down) { nextButton = down; }
         public static void PressKey(KeyCode key) { nextKeys.Add(key); }
+        internal static void Reset()
+        {
+            button = buttonWas = nextButton = false;
+            keys.Clear();
+            nextKeys.Clear();
+            mousePosition = Vector3.zero;
+        }
         internal static void NextFrame()
         {
             buttonWas = button;

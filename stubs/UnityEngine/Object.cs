@@ -96,6 +96,7 @@ namespace UnityEngine
             {
                 inScene = true;
                 Engine.objects.Add(this);
+                Engine.changes++;
             }
         }
 
@@ -120,6 +121,7 @@ namespace UnityEngine
             Component c = (Component)Activator.CreateInstance(type);
             c.go = this;
             components.Add(c);
+            Engine.changes++;
             Engine.Wake(c);
             return c;
         }
@@ -137,6 +139,7 @@ namespace UnityEngine
                     return c;
             return null;
         }
+        public T[] GetComponents<T>() { return components.FindAll(c => c is T && !c.destroyed).ConvertAll(c => (T)(object)c).ToArray(); }
         public static GameObject[] FindGameObjectsWithTag(string tag)
         {
             return Engine.objects.FindAll(g => !g.destroyed && g.activeInHierarchy && g.tag == tag).ToArray();

@@ -17,8 +17,8 @@ namespace UnityEngine
         // world points: a circle's centre, an edge's points; min and max bound them (with the radius)
         internal Vector2[] World()
         {
-            Matrix4x4 m = transform.localToWorldMatrix;
-            if (dirty || worldPoints == null || !m.Equals(cachedMatrix))
+            Matrix4x4 m = transform.localToWorldMatrix, c = cachedMatrix;
+            if (dirty || worldPoints == null || m.m00 != c.m00 || m.m01 != c.m01 || m.m03 != c.m03 || m.m10 != c.m10 || m.m11 != c.m11 || m.m13 != c.m13)
             {
                 Vector2[] local = LocalPoints;
                 worldPoints = new Vector2[local.Length];
@@ -83,7 +83,7 @@ namespace UnityEngine
 
     public static class Physics2D
     {
-        static HashSet<long> touching = new HashSet<long>();
+        internal static HashSet<long> touching = new HashSet<long>();
 
         static float Cross(Vector2 a, Vector2 b) { return a.x * b.y - a.y * b.x; }
         static Vector2 Closest(Vector2 p, Vector2 a, Vector2 b)
@@ -103,16 +103,24 @@ namespace UnityEngine
             float t = -b - (float)Math.Sqrt(disc);
             return t >= 0 ? t : float.PositiveInfinity;
         }
-        static float RaySegment(Vector2 o, Vector2 d, Vector2 a, Vector2 b, float r)
+        static float RaySegment(Vector2 o, Vector2 d, Vector2 a, Vector2 b, float r, float reach)
         {
+            float sa = Cross(d, a - o), sb = Cross(d, b - o), la = Vector2.Dot(a - o, d), lb = Vector2.Dot(b - o, d);
+            if ((sa > r && sb > r) || (sa < -r && sb < -r) || (la < -r && lb < -r) || (la > reach + r && lb > reach + r))
+                return float.PositiveInfinity;
+            if ((o - Closest(o, a, b)).magnitude <= r)
+                return 0;
+            if (reach <= 0)
+                return float.PositiveInfinity;
             float best = Math.Min(RayCircle(o, d, a, r), RayCircle(o, d, b, r));
             Vector2 e = b - a;
             float denom = Cross(d, e);
             if (Math.Abs(denom) < 1e-9f || e.sqrMagnitude == 0)
                 return best;
             Vector2 n = new Vector2(-e.y, e.x).normalized * r;
-            foreach (Vector2 p in new[] { a + n, a - n })
+            for (int side = 0; side < 2; side++)
             {
+                Vector2 p = side == 0 ? a + n : a - n;
                 float t = Cross(p - o, e) / denom, u = Cross(p - o, d) / denom;
                 if (t >= 0 && u >= 0 && u <= 1)
                     best = Math.Min(best, t);
@@ -149,7 +157,7 @@ namespace UnityEngine
             {
                 for (int i = 0; i + 1 < pts.Length; i++)
                 {
-                    float t = (o - Closest(o, pts[i], pts[i + 1])).magnitude <= r ? 0 : reach > 0 ? RaySegment(o, d, pts[i], pts[i + 1], r) : float.PositiveInfinity;
+                    float t = RaySegment(o, d, pts[i], pts[i + 1], r, reach);
                     if (t < best)
                     {
                         best = t;
@@ -163,18 +171,30 @@ namespace UnityEngine
             return true;
         }
 
+        // the scene's colliders, found again when objects or components come or go
+        static List<Collider2D> All()
+        {
+            if (listed != Engine.changes)
+            {
+                colliders.Clear();
+                foreach (GameObject go in Engine.objects)
+                    foreach (Component comp in go.components)
+                        if (comp is Collider2D c)
+                            colliders.Add(c);
+                listed = Engine.changes;
+            }
+            return colliders;
+        }
+        static readonly List<Collider2D> colliders = new List<Collider2D>();
+        static int listed = -1;
+
         public static RaycastHit2D[] CircleCastAll(Vector2 origin, float radius, Vector2 direction, float distance = float.PositiveInfinity, int layerMask = -1)
         {
             List<RaycastHit2D> hits = new List<RaycastHit2D>();
             Vector2 d = direction.normalized;
-            foreach (GameObject go in Engine.objects)
-            {
-                if (!go.activeInHierarchy || (layerMask & (1 << go.layer)) == 0)
-                    continue;
-                foreach (Component comp in go.components)
-                    if (comp is Collider2D c && c.Live && Cast(c, origin, d, radius, distance, out RaycastHit2D hit))
-                        hits.Add(hit);
-            }
+            foreach (Collider2D c in All())
+                if ((layerMask & (1 << c.go.layer)) != 0 && c.Live && Cast(c, origin, d, radius, distance, out RaycastHit2D hit))
+                    hits.Add(hit);
             hits.Sort((a, b) => a.distance.CompareTo(b.distance));
             return hits.ToArray();
         }
@@ -201,12 +221,7 @@ namespace UnityEngine
         // OnTriggerEnter2D to both sides on the frame two colliders, one a trigger, begin to overlap
         internal static void SendTriggers()
         {
-            List<Collider2D> all = new List<Collider2D>();
-            foreach (GameObject go in Engine.objects)
-                if (go.activeInHierarchy)
-                    foreach (Component comp in go.components)
-                        if (comp is Collider2D c && c.Live)
-                            all.Add(c);
+            List<Collider2D> all = All().FindAll(c => c.Live);
             HashSet<long> now = new HashSet<long>();
             List<Collider2D[]> begun = new List<Collider2D[]>();
             for (int i = 0; i < all.Count; i++)

@@ -23,7 +23,7 @@ namespace UnityEngine.SceneManagement
     public static class SceneManager
     {
         static readonly Dictionary<int, Action> builders = new Dictionary<int, Action>();
-        static readonly List<AsyncOperation> loads = new List<AsyncOperation>();
+        internal static readonly List<AsyncOperation> loads = new List<AsyncOperation>();
         static int active = -1;
 
         public static void SetBuilder(int buildIndex, Action builder) { builders[buildIndex] = builder; }
