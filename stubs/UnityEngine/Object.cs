@@ -241,6 +241,8 @@ namespace UnityEngine
 
         public void SetParent(Transform p, bool worldPositionStays = true)
         {
+            if ((object)p == parentT)
+                return; // the same parent: Unity keeps the sibling index
             Vector3 pos = position, scale = lossyScale;
             Quaternion rot = rotation;
             parentT?.children.Remove(this);
