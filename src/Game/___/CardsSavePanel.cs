@@ -127,6 +127,8 @@ public class CardsSavePanel : MonoBehaviour {
     }
 
     public void ClickNowMapCardShow(string path = "") {
+        if (path == string.Empty)
+            path = nowMapCard.text;
         ClickNowMapCardClear();
         if (path == string.Empty)
             CardManager.Instance.MazeC.PCM.ShowSaveCardMap(nowMapCard.text);
