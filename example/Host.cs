@@ -182,6 +182,7 @@ public static class Host
             case TrailRenderer t: return (t.enabled ? "enabled, " : "disabled, ") + t.positionCount + " points";
             case Component c: return c ? c.GetType().Name + " on " + c.name : "destroyed";
             case string s: return "\"" + s + "\"";
+            case IList<Text> texts: return texts.Count + " items: " + string.Join(" | ", texts.Select(t => t.text));
             case ICollection list: return list.Count + " items";
             default: return v.ToString();
         }
@@ -192,9 +193,6 @@ public static class Host
         StringBuilder sb = new StringBuilder(c.GetType().Name + " on " + c.name + (c.gameObject.activeInHierarchy ? ", active" : ", inactive") + ", position " + c.transform.position);
         foreach (FieldInfo f in c.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
             sb.Append("\n  " + f.Name + ": " + Describe(f.GetValue(c)));
-        foreach (PropertyInfo p in c.GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly))
-            if (p.GetIndexParameters().Length == 0)
-                sb.Append("\n  " + p.Name + ": " + Describe(p.GetValue(c)));
         return sb.ToString();
     }
 
