@@ -273,6 +273,7 @@ public class SnakeManager : MonoBehaviour
         child.eatExperienceOver = false;
         child.isAIContro = parent.isAIContro;
         child.SM = this;
+        childCount++;
 
         child.InitSelf();
     }
