@@ -63,7 +63,7 @@ public class MainSceneTests
         Assert.Same(cm, CardManager.Instance);
         Assert.Equal("CardManager: 1", Play.Run("count CardManager"));
         Vector3 cam = Camera.main.transform.position;
-        float bx = Mathf.Round(cam.x / 75) * 75, by = Mathf.Round(cam.y / 75) * 75;
+        float bx = Mathf.RoundToInt(cam.x / 75) * 75, by = Mathf.RoundToInt(cam.y / 75) * 75;
         Assert.Equal(new Vector2(-75, 75), new Vector2(bx, by));
         for (int i = 0; i < 9; i++)
         {

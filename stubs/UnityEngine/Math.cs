@@ -10,10 +10,7 @@ public struct Vector2
     public Vector2(float x, float y) { this.x = x; this.y = y; }
 
     public static Vector2 zero => new Vector2(0, 0);
-    public static Vector2 one => new Vector2(1, 1);
     public static Vector2 up => new Vector2(0, 1);
-    public static Vector2 down => new Vector2(0, -1);
-    public static Vector2 left => new Vector2(-1, 0);
     public static Vector2 right => new Vector2(1, 0);
 
     public float sqrMagnitude => x * x + y * y;
@@ -44,14 +41,6 @@ public struct Vector2
         return (float)System.Math.Acos(Mathf.Clamp(Dot(from, to) / denom, -1, 1)) * Mathf.Rad2Deg;
     }
 
-    public static Vector2 Lerp(Vector2 a, Vector2 b, float t) => a + (b - a) * Mathf.Clamp01(t);
-
-    public static Vector2 MoveTowards(Vector2 current, Vector2 target, float maxDistanceDelta)
-    {
-        Vector2 d = target - current;
-        float dist = d.magnitude;
-        return dist <= maxDistanceDelta || dist == 0 ? target : current + d / dist * maxDistanceDelta;
-    }
 
     public override string ToString() => "(" + Mathf.F(x, "F2") + ", " + Mathf.F(y, "F2") + ")";
 }
@@ -66,22 +55,9 @@ public struct Vector3
     public static Vector3 one => new Vector3(1, 1, 1);
     public static Vector3 up => new Vector3(0, 1, 0);
     public static Vector3 down => new Vector3(0, -1, 0);
-    public static Vector3 left => new Vector3(-1, 0, 0);
     public static Vector3 right => new Vector3(1, 0, 0);
     public static Vector3 forward => new Vector3(0, 0, 1);
     public static Vector3 back => new Vector3(0, 0, -1);
-
-    public float this[int i]
-    {
-        get => i == 0 ? x : i == 1 ? y : i == 2 ? z : throw new IndexOutOfRangeException("Invalid Vector3 index");
-        set
-        {
-            if (i == 0) x = value;
-            else if (i == 1) y = value;
-            else if (i == 2) z = value;
-            else throw new IndexOutOfRangeException("Invalid Vector3 index");
-        }
-    }
 
     public float sqrMagnitude => x * x + y * y + z * z;
     public float magnitude => (float)System.Math.Sqrt(x * x + y * y + z * z);
@@ -103,7 +79,6 @@ public struct Vector3
     public static float Dot(Vector3 a, Vector3 b) => a.x * b.x + a.y * b.y + a.z * b.z;
     public static Vector3 Cross(Vector3 a, Vector3 b) =>
         new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
-    public static Vector3 Lerp(Vector3 a, Vector3 b, float t) => a + (b - a) * Mathf.Clamp01(t);
 
     public static Vector3 MoveTowards(Vector3 current, Vector3 target, float maxDistanceDelta)
     {
@@ -122,9 +97,6 @@ public struct Vector2Int
 
     public static Vector2Int zero => new Vector2Int(0, 0);
 
-    public static Vector2Int operator +(Vector2Int a, Vector2Int b) => new Vector2Int(a.x + b.x, a.y + b.y);
-    public static Vector2Int operator -(Vector2Int a, Vector2Int b) => new Vector2Int(a.x - b.x, a.y - b.y);
-    public static Vector2Int operator *(Vector2Int a, int d) => new Vector2Int(a.x * d, a.y * d);
     public static bool operator ==(Vector2Int a, Vector2Int b) => a.x == b.x && a.y == b.y;
     public static bool operator !=(Vector2Int a, Vector2Int b) => !(a == b);
     public static implicit operator Vector2(Vector2Int v) => new Vector2(v.x, v.y);
@@ -141,8 +113,6 @@ public struct Vector3Int
 
     public static Vector3Int zero => new Vector3Int(0, 0, 0);
 
-    public static Vector3Int operator +(Vector3Int a, Vector3Int b) => new Vector3Int(a.x + b.x, a.y + b.y, a.z + b.z);
-    public static Vector3Int operator -(Vector3Int a, Vector3Int b) => new Vector3Int(a.x - b.x, a.y - b.y, a.z - b.z);
     public static Vector3Int operator *(Vector3Int a, int d) => new Vector3Int(a.x * d, a.y * d, a.z * d);
     public static bool operator ==(Vector3Int a, Vector3Int b) => a.x == b.x && a.y == b.y && a.z == b.z;
     public static bool operator !=(Vector3Int a, Vector3Int b) => !(a == b);
@@ -193,11 +163,7 @@ public struct Quaternion
         return v + t * q.w + Vector3.Cross(u, t);
     }
 
-    public static bool operator ==(Quaternion a, Quaternion b) => a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w > 0.999999f;
-    public static bool operator !=(Quaternion a, Quaternion b) => !(a == b);
 
-    public override bool Equals(object o) => o is Quaternion q && x == q.x && y == q.y && z == q.z && w == q.w;
-    public override int GetHashCode() => HashCode.Combine(x, y, z, w);
 
     // From the rotation matrix R = Ry * Rx * Rz: m12 = -sin(x), (m02, m22) give y, (m10, m11) give z.
     public Vector3 eulerAngles
@@ -223,7 +189,6 @@ public struct Quaternion
             }
             return new Vector3(Wrap(ex), Wrap(ey), Wrap(ez));
         }
-        set { this = Euler(value); }
     }
 
     private static float Wrap(double rad)
@@ -238,7 +203,6 @@ public struct Matrix4x4
 {
     public float m00, m01, m02, m03, m10, m11, m12, m13, m20, m21, m22, m23, m30, m31, m32, m33;
 
-    public static Matrix4x4 identity => new Matrix4x4 { m00 = 1, m11 = 1, m22 = 1, m33 = 1 };
 
     public static Matrix4x4 TRS(Vector3 pos, Quaternion q, Vector3 s)
     {
@@ -316,64 +280,24 @@ public struct Matrix4x4
 public static class Mathf
 {
     public const float PI = (float)System.Math.PI;
-    public const float Infinity = float.PositiveInfinity;
-    public const float NegativeInfinity = float.NegativeInfinity;
     public const float Deg2Rad = PI / 180f;
     public const float Rad2Deg = 180f / PI;
-    public static readonly float Epsilon = float.Epsilon;
 
     internal static string F(float v, string format) => v.ToString(format, CultureInfo.InvariantCulture);
 
     public static float Abs(float f) => System.Math.Abs(f);
     public static int Abs(int v) => System.Math.Abs(v);
-    public static float Min(float a, float b) => a < b ? a : b;
     public static int Min(int a, int b) => a < b ? a : b;
-    public static float Max(float a, float b) => a > b ? a : b;
-    public static int Max(int a, int b) => a > b ? a : b;
-
-    public static float Min(params float[] values)
-    {
-        float m = values.Length > 0 ? values[0] : 0;
-        foreach (float v in values) if (v < m) m = v;
-        return m;
-    }
-    public static float Max(params float[] values)
-    {
-        float m = values.Length > 0 ? values[0] : 0;
-        foreach (float v in values) if (v > m) m = v;
-        return m;
-    }
 
     public static float Clamp(float value, float min, float max) => value < min ? min : value > max ? max : value;
-    public static int Clamp(int value, int min, int max) => value < min ? min : value > max ? max : value;
     public static float Clamp01(float value) => value < 0 ? 0 : value > 1 ? 1 : value;
     public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
 
     public static float Sin(float f) => (float)System.Math.Sin(f);
     public static float Cos(float f) => (float)System.Math.Cos(f);
-    public static float Tan(float f) => (float)System.Math.Tan(f);
-    public static float Atan2(float y, float x) => (float)System.Math.Atan2(y, x);
-    public static float Sqrt(float f) => (float)System.Math.Sqrt(f);
-    public static float Pow(float f, float p) => (float)System.Math.Pow(f, p);
-    public static float Sign(float f) => f >= 0 ? 1 : -1;
 
-    public static float Floor(float f) => (float)System.Math.Floor(f);
-    public static float Round(float f) => (float)System.Math.Round(f);
     public static int FloorToInt(float f) => (int)System.Math.Floor(f);
-    public static int CeilToInt(float f) => (int)System.Math.Ceiling(f);
     public static int RoundToInt(float f) => (int)System.Math.Round(f);
-
-    public static float Repeat(float t, float length) => Clamp(t - Floor(t / length) * length, 0, length);
-    public static bool Approximately(float a, float b) => Abs(b - a) < Max(1e-6f * Max(Abs(a), Abs(b)), Epsilon * 8);
-
-    public static float MoveTowards(float current, float target, float maxDelta) =>
-        Abs(target - current) <= maxDelta ? target : current + Sign(target - current) * maxDelta;
-
-    public static float DeltaAngle(float current, float target)
-    {
-        float d = Repeat(target - current, 360);
-        return d > 180 ? d - 360 : d;
-    }
 }
 
 public struct Color
@@ -383,16 +307,12 @@ public struct Color
     public Color(float r, float g, float b, float a) { this.r = r; this.g = g; this.b = b; this.a = a; }
 
     public static Color white => new Color(1, 1, 1);
-    public static Color black => new Color(0, 0, 0);
     public static Color red => new Color(1, 0, 0);
     public static Color green => new Color(0, 1, 0);
     public static Color blue => new Color(0, 0, 1);
     public static Color yellow => new Color(1, 0.92f, 0.016f);
     public static Color cyan => new Color(0, 1, 1);
-    public static Color magenta => new Color(1, 0, 1);
     public static Color gray => new Color(0.5f, 0.5f, 0.5f);
-    public static Color grey => new Color(0.5f, 0.5f, 0.5f);
-    public static Color clear => new Color(0, 0, 0, 0);
 
     public static Color HSVToRGB(float H, float S, float V)
     {
@@ -414,9 +334,7 @@ public struct Color
 
     public static Color operator +(Color a, Color b) => new Color(a.r + b.r, a.g + b.g, a.b + b.b, a.a + b.a);
     public static Color operator -(Color a, Color b) => new Color(a.r - b.r, a.g - b.g, a.b - b.b, a.a - b.a);
-    public static Color operator *(Color a, Color b) => new Color(a.r * b.r, a.g * b.g, a.b * b.b, a.a * b.a);
     public static Color operator *(Color a, float d) => new Color(a.r * d, a.g * d, a.b * d, a.a * d);
-    public static Color operator *(float d, Color a) => a * d;
 
     public static bool operator ==(Color x, Color y)
     {
@@ -437,9 +355,6 @@ public struct Bounds
     private Vector3 m_Center, m_Extents;
     public Bounds(Vector3 center, Vector3 size) { m_Center = center; m_Extents = size * 0.5f; }
 
-    public Vector3 center { get => m_Center; set => m_Center = value; }
-    public Vector3 size { get => m_Extents * 2; set => m_Extents = value * 0.5f; }
-    public Vector3 extents { get => m_Extents; set => m_Extents = value; }
     public Vector3 min => m_Center - m_Extents;
     public Vector3 max => m_Center + m_Extents;
 
@@ -447,15 +362,6 @@ public struct Bounds
     {
         Vector3 lo = min, hi = max;
         return p.x >= lo.x && p.x <= hi.x && p.y >= lo.y && p.y <= hi.y && p.z >= lo.z && p.z <= hi.z;
-    }
-
-    public void Encapsulate(Vector3 p)
-    {
-        Vector3 lo = min, hi = max;
-        lo = new Vector3(Mathf.Min(lo.x, p.x), Mathf.Min(lo.y, p.y), Mathf.Min(lo.z, p.z));
-        hi = new Vector3(Mathf.Max(hi.x, p.x), Mathf.Max(hi.y, p.y), Mathf.Max(hi.z, p.z));
-        m_Center = (lo + hi) * 0.5f;
-        m_Extents = (hi - lo) * 0.5f;
     }
 }
 
@@ -530,39 +436,6 @@ public class Gradient
     {
         this.colorKeys = colorKeys;
         this.alphaKeys = alphaKeys;
-    }
-
-    // Finds the pair of keys around t (keys in time order) and the blend factor between them.
-    private static int Segment(int count, Func<int, float> time, float t, out float f)
-    {
-        f = 0;
-        if (count == 0 || t <= time(0)) return 0;
-        if (t >= time(count - 1)) return count - 1;
-        int i = 1;
-        while (i < count - 1 && time(i) < t) i++;
-        float span = time(i) - time(i - 1);
-        f = span > 0 ? (t - time(i - 1)) / span : 1;
-        return i - 1;
-    }
-
-    public Color Evaluate(float time)
-    {
-        GradientColorKey[] ck = m_Colors;
-        GradientAlphaKey[] ak = m_Alphas;
-        Color c = Color.white;
-        float a = 1;
-        if (ck.Length > 0)
-        {
-            int i = Segment(ck.Length, k => ck[k].time, time, out float f);
-            c = f > 0 ? Color.Lerp(ck[i].color, ck[i + 1].color, f) : ck[i].color;
-        }
-        if (ak.Length > 0)
-        {
-            int i = Segment(ak.Length, k => ak[k].time, time, out float f);
-            a = f > 0 ? Mathf.Lerp(ak[i].alpha, ak[i + 1].alpha, f) : ak[i].alpha;
-        }
-        c.a = a;
-        return c;
     }
 
     public Gradient Copy()

@@ -8,29 +8,26 @@ namespace UnityEngine
     {
         public static float timeScale = 1;
         public static float deltaTime { get; private set; }
-        public static float unscaledDeltaTime { get; private set; }
         public static float time { get; private set; }
         public static float timeSinceLevelLoad { get; internal set; }
         internal static void Reset()
         {
             timeScale = 1;
-            deltaTime = unscaledDeltaTime = time = timeSinceLevelLoad = 0;
+            deltaTime = time = timeSinceLevelLoad = 0;
         }
         internal static void Advance(float frame)
         {
-            unscaledDeltaTime = frame;
             deltaTime = frame * timeScale;
             time += deltaTime;
             timeSinceLevelLoad += deltaTime;
         }
     }
 
-    public enum KeyCode { None, A, S, X, Z, Escape, Space, Return }
+    public enum KeyCode { A, S, X, Z, Escape }
 
     public struct Touch
     {
         public int fingerId;
-        public Vector2 position;
     }
 
     public class Gyroscope

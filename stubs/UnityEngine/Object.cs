@@ -79,7 +79,6 @@ namespace UnityEngine
         public string tag = "Untagged";
         public int layer;
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name, params Type[] types) : this(name, Array.Find(types, t => typeof(Transform).IsAssignableFrom(t)), true)
         {
             foreach (Type t in types)
@@ -132,13 +131,6 @@ namespace UnityEngine
                     return t;
             return default(T);
         }
-        public Component GetComponent(Type type)
-        {
-            foreach (Component c in components)
-                if (type.IsInstanceOfType(c) && !c.destroyed)
-                    return c;
-            return null;
-        }
         public T[] GetComponents<T>() { return components.FindAll(c => c is T && !c.destroyed).ConvertAll(c => (T)(object)c).ToArray(); }
         public static GameObject[] FindGameObjectsWithTag(string tag)
         {
@@ -154,7 +146,6 @@ namespace UnityEngine
         public override string name { get { return go.name; } set { go.name = value; } }
         public string tag { get { return go.tag; } set { go.tag = value; } }
         public T GetComponent<T>() { return go.GetComponent<T>(); }
-        public Component GetComponent(Type type) { return go.GetComponent(type); }
     }
 
     public class Behaviour : Component
@@ -172,7 +163,6 @@ namespace UnityEngine
                     Engine.Call(mb, value ? "OnEnable" : "OnDisable");
             }
         }
-        public bool isActiveAndEnabled { get { return enabledField && go.activeInHierarchy; } }
     }
 
     public class Coroutine
@@ -221,11 +211,10 @@ namespace UnityEngine
 
         public void Invoke(string methodName, float time) { invokes.Add(new KeyValuePair<string, float>(methodName, Time.time + time)); }
         public void CancelInvoke(string methodName) { invokes.RemoveAll(i => i.Key == methodName); }
-        public void CancelInvoke() { invokes.Clear(); }
         public static void print(object message) { Debug.Log(message); }
     }
 
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         Vector3 localPos;
         Quaternion localRot = Quaternion.identity;
@@ -237,7 +226,6 @@ namespace UnityEngine
         public Transform root { get { return parentT is null ? this : parentT.root; } }
         public int childCount { get { return children.Count; } }
         public Transform GetChild(int index) { return children[index]; }
-        public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
 
         public void SetParent(Transform p, bool worldPositionStays = true)
         {

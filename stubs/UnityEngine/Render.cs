@@ -14,7 +14,6 @@ namespace UnityEngine
         bool enabledField = true;
         public Material sharedMaterial;
         public bool enabled { get { return enabledField; } set { enabledField = value; } }
-        public Material material { get { return sharedMaterial; } set { sharedMaterial = value; } }
     }
 
     public class SpriteRenderer : Renderer
@@ -76,7 +75,6 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         public float orthographicSize = 5;
-        public bool orthographic = true;
         public int pixelWidth = 1920, pixelHeight = 1080;
         public static Camera main
         {

@@ -11,7 +11,6 @@ namespace UnityEngine.Events
     {
         readonly List<UnityAction> calls = new List<UnityAction>();
         public void AddListener(UnityAction call) { calls.Add(call); }
-        public void RemoveAllListeners() { calls.Clear(); }
         public void Invoke() { foreach (UnityAction call in calls.ToArray()) call(); }
     }
 
@@ -19,7 +18,6 @@ namespace UnityEngine.Events
     {
         readonly List<UnityAction<T>> calls = new List<UnityAction<T>>();
         public void AddListener(UnityAction<T> call) { calls.Add(call); }
-        public void RemoveAllListeners() { calls.Clear(); }
         public void Invoke(T arg) { foreach (UnityAction<T> call in calls.ToArray()) call(arg); }
     }
 }
