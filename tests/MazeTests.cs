@@ -18,26 +18,6 @@ public class MazeTests
         Play.Run("frames 5", "call CardManager.LoadMazeCard", "frames 90");
     }
 
-    // the pointer pressed and moved through x,y pairs, one frame a point; Drag releases it
-    static void Press(params float[] xy)
-    {
-        List<string> c = new List<string>();
-        for (int i = 0; i < xy.Length; i += 2)
-        {
-            c.Add("mouse " + xy[i] + " " + xy[i + 1]);
-            if (i == 0)
-                c.Add("press");
-            c.Add("frames 1");
-        }
-        Play.Run(c.ToArray());
-    }
-
-    static void Drag(params float[] xy)
-    {
-        Press(xy);
-        Play.Run("release", "frames 1");
-    }
-
     // an arc of radius 4 round the origin from (-4,0), 13 steps of 0.6
     static float[] Arc()
     {
@@ -58,7 +38,7 @@ public class MazeTests
     static void PlaceHead(float x, float y)
     {
         Play.Run("set PaintToolsPanel.moveScreen true");
-        Drag(x, y - 5);
+        Play.Drag(x, y - 5);
     }
 
     [Fact]
@@ -76,7 +56,7 @@ public class MazeTests
     public void E2_CurvePencilDrawsASmoothedLineAndSpendsInk()
     {
         OpenMaze();
-        Press(Arc());
+        Play.Press(Arc());
         Assert.Equal(0.1f, Time.timeScale);
         Assert.False(PM.wall.GetChild(0).GetComponent<EdgeCollider2D>().enabled);
         Play.Run("release", "frames 1");
@@ -98,7 +78,7 @@ public class MazeTests
         OpenMaze();
         Play.Run("set PaintToolsPanel.straightToggle true");
         Assert.False(Tools.curveToggle.isOn);
-        Drag(-5, 0, 0, 0, 4, 0.4f);
+        Play.Drag(-5, 0, 0, 0, 4, 0.4f);
         Assert.Equal(new[] { new Vector3(-5, 0, 0), new Vector3(4, 0, 0) }, Points(Assert.Single(PM.pencilLines)));
         Assert.Equal(1f, PM.PenCapacity.fillAmount);
     }
@@ -107,10 +87,10 @@ public class MazeTests
     public void E4_FitStartsANewLineOnAnExistingLinesPoint()
     {
         OpenMaze();
-        Drag(Arc());
+        Play.Drag(Arc());
         Vector3 near = Points(PM.pencilLines[0])[6];
         Play.Run("set PaintToolsPanel.fitToggle true");
-        Drag(near.x + 0.1f, near.y - 0.2f, -6, 1, -8, 1);
+        Play.Drag(near.x + 0.1f, near.y - 0.2f, -6, 1, -8, 1);
         Assert.Equal(near, Points(PM.pencilLines[1])[0]);
     }
 
@@ -119,17 +99,17 @@ public class MazeTests
     {
         OpenMaze();
         Play.Run("set PaintToolsPanel.straightToggle true");
-        Drag(-5, 0, 5, 0);
+        Play.Drag(-5, 0, 5, 0);
         PlaceHead(0, 5);
         Play.Run("call PaintToolsPanel.PaintSetBean", "set PaintToolsPanel.rubberToggle true", "mouse 0 0.2", "frames 2");
         LineRenderer lr = PM.pencilLines[0].lineRenderer;
         Assert.Equal(Color.cyan, lr.startColor);
         Play.Run("mouse 0 3", "frames 2");
         Assert.Equal(Color.white, lr.endColor);
-        Drag(0, 0.2f, 0, 0.2f);
+        Play.Drag(0, 0.2f, 0, 0.2f);
         Assert.Empty(PM.pencilLines);
         Assert.Contains("PencilLine: 0", Play.Run("count PencilLine"));
-        Drag(0.2f, 5, 0.2f, 5);
+        Play.Drag(0.2f, 5, 0.2f, 5);
         Assert.Equal(0, PM.beanParent.childCount);
     }
 
@@ -138,18 +118,18 @@ public class MazeTests
     {
         OpenMaze();
         Play.Run("set PaintToolsPanel.straightToggle true");
-        Drag(-5, 0, 5, 0);
+        Play.Drag(-5, 0, 5, 0);
         Play.Run("set PaintToolsPanel.moveToggle true");
         PencilLineMove move = PM.pencilLineMove;
         Assert.True(move.gameObject.activeSelf && !Tools.straightToggle.isOn);
-        Drag(0, 0);
+        Play.Drag(0, 0);
         Assert.True(move.arrow.activeSelf);
         Transform line = PM.pencilLines[0].transform;
-        Drag(0, 1.5f, 0.7f, 3.5f); // arrow "1": y only
+        Play.Drag(0, 1.5f, 0.7f, 3.5f); // arrow "1": y only
         Assert.Equal(new Vector3(0, 2, 0), line.position);
-        Drag(1.5f, 2, 3.5f, 2.8f); // arrow "2": x only
+        Play.Drag(1.5f, 2, 3.5f, 2.8f); // arrow "2": x only
         Assert.Equal(new Vector3(2, 2, 0), line.position);
-        Drag(2.6f, 2.6f, 3.6f, 3.6f); // arrow "3": both
+        Play.Drag(2.6f, 2.6f, 3.6f, 3.6f); // arrow "3": both
         Assert.Equal(new Vector3(3, 3, 0), line.position);
     }
 
@@ -174,10 +154,10 @@ public class MazeTests
         OpenMaze();
         Play.Run("set PaintToolsPanel.getPoint true");
         Assert.False(Tools.curveToggle.isOn);
-        Drag(1, 1, 1, 1);
+        Play.Drag(1, 1, 1, 1);
         Play.Run("mouse 2 1", "frames 1");
         Assert.Empty(PM.pencilLines); // a press before it only arms it
-        Drag(4, 4, 4, 6, 4, 8); // pressed at 4,4: the pen stays 2,3 behind
+        Play.Drag(4, 4, 4, 6, 4, 8); // pressed at 4,4: the pen stays 2,3 behind
         Assert.False(Tools.getPoint.isOn);
         Assert.True(Tools.curveToggle.isOn);
         Vector3[] p = Points(PM.pencilLines.Last());
@@ -199,7 +179,7 @@ public class MazeTests
     {
         OpenMaze();
         Play.Run("set PaintToolsPanel.straightToggle true");
-        Drag(-5, 0, 5, 0);
+        Play.Drag(-5, 0, 5, 0);
         PlaceHead(2, 4);
         Play.Run("call PaintToolsPanel.PaintSetBean", "set CardsSavePanel.nowMapCard m1", "call CardsSavePanel.ClickNowMapCardSave",
             "call CardsSavePanel.ClickNowMapCardClear", "frames 1", "call CardsSavePanel.ClickNowMapCardSave");
@@ -237,9 +217,9 @@ public class MazeTests
         OpenMaze();
         Play.Run("set PaintToolsPanel.straightToggle true");
         if (wall)
-            Drag(4, 1, 4, 5); // across the first quarter
+            Play.Drag(4, 1, 4, 5); // across the first quarter
         else
-            Drag(-9, 9, -9, 5);
+            Play.Drag(-9, 9, -9, 5);
         PlaceHead(7, -1);
         Play.Run("call PaintToolsPanel.PaintSetBean");
         PlaceHead(2, -6);
@@ -330,12 +310,12 @@ public class MazeTests
     public void PencilRules_AClickLeavesNoLineAndDryInkStopsTheLine()
     {
         OpenMaze();
-        Drag(0, 0);
+        Play.Drag(0, 0);
         Assert.Equal(0, PM.wall.childCount);
         float[] xy = new float[114];
         for (int i = 0; i < 57; i++)
             xy[2 * i] = -14 + i * 0.5f;
-        Drag(xy);
+        Play.Drag(xy);
         Assert.True(PM.PenCapacity.fillAmount <= 0);
         Assert.InRange(Points(PM.pencilLines[0]).Last().x, 10, 13); // 25 of ink for 28 drawn
         Assert.False(PM.Pencil.gameObject.activeSelf);
@@ -347,12 +327,12 @@ public class MazeTests
         OpenMaze();
         Directory.CreateDirectory(Path.Combine(dir, "Maps"));
         File.WriteAllText(Path.Combine(dir, "Maps", "bad.by"), "not a map");
-        Drag(Arc());
+        Play.Drag(Arc());
         Play.Run("call CardsSavePanel.ClickShowNavMenu", "call MapCardItem.ClickShow", "frames 1");
         MapCardItem item = Play.Get<MapCardItem>();
         Assert.Equal(("bad", "", ""), (item.mapName.text, item.bestName.text, item.bestTime.text));
         Assert.Empty(PM.pencilLines);
-        Drag(Arc());
+        Play.Drag(Arc());
         Play.Run("set CardsSavePanel.nowMapCard none", "call CardsSavePanel.ClickNowMapCardShow", "frames 1");
         Assert.Equal(0, PM.wall.childCount);
         Play.Run("set CardsSavePanel.nowMapCard", "call CardsSavePanel.ClickPlay", "frames 90");

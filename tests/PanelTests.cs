@@ -9,11 +9,9 @@ public class PanelTests
     static MainCard Main { get { return CardManager.Instance.MainC; } }
 
     // a pointer drag from (x0, y0) to (x1, y1) in n steps
-    static string[] Drag(float x0, float y0, float x1, float y1, int n)
+    static void Drag(float x0, float y0, float x1, float y1, int n)
     {
-        return new[] { $"mouse {x0} {y0}", "press", "frames 1" }
-            .Concat(Enumerable.Range(1, n).SelectMany(i => new[] { $"mouse {x0 + (x1 - x0) * i / n} {y0 + (y1 - y0) * i / n}", "frames 1" }))
-            .Concat(new[] { "release", "frames 1" }).ToArray();
+        Play.Drag(Enumerable.Range(0, n + 1).SelectMany(i => new[] { x0 + (x1 - x0) * i / n, y0 + (y1 - y0) * i / n }).ToArray());
     }
 
     // seed 3 from its reload: one flip sends the head into a wall
@@ -81,7 +79,7 @@ public class PanelTests
         Play.Run("set CardManager.rePlaySeed 3", "call MainCard.OnClickReLoadCard");
         FlipIntoTheWall();
         Play.Run("call CardManager.LoadMazeCard", "frames 70");
-        Play.Run(Drag(0, 0, 6, 6, 8));
+        Drag(0, 0, 6, 6, 8);
         Play.Run("set CardsSavePanel.nowMapCard m1", "call CardsSavePanel.ClickNowMapCardSave", "call CardsSavePanel.ClickPlay", "frames 70");
         Assert.Equal(new[] { "迷宫 m1", "蛇道 3" }, Records());
 
@@ -161,7 +159,7 @@ public class PanelTests
         PlayerController head = sm.topHead;
         Assert.True(Vector2.Distance(head.transform.position, head.poivt) > head.poivtDistance + 2);
 
-        Play.Run(Drag(8, 5, 12, 11, 12));
+        Drag(8, 5, 12, 11, 12);
         PencilLine line = pm.GetJinPencilLine();
         Play.Run("frames 45");
         int left = line.points.Count;
@@ -180,8 +178,8 @@ public class PanelTests
         Assert.Equal(0.7f, Vector3.Distance(at, head.transform.position), 2);
 
         // a line back across its tail and one far away: the head dies, both are wiped
-        Play.Run(Drag(13, 10, 8, 8.5f, 10));
-        Play.Run(Drag(-5, -5, -8, -9, 8));
+        Drag(13, 10, 8, 8.5f, 10);
+        Drag(-5, -5, -8, -9, 8);
         PencilLine far = pm.pencilLines[1];
         Play.Run("frames 50");
         Assert.Equal(1, sm.dieCount);

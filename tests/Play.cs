@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -22,6 +23,26 @@ public static class Play
         string shown = string.Join("\n", commands.Select(Host.Run));
         Assert.DoesNotContain("error:", shown);
         return shown;
+    }
+
+    // the pointer pressed and moved through x,y pairs, one frame a point; Drag releases it
+    public static void Press(params float[] xy)
+    {
+        List<string> c = new List<string>();
+        for (int i = 0; i < xy.Length; i += 2)
+        {
+            c.Add("mouse " + xy[i] + " " + xy[i + 1]);
+            if (i == 0)
+                c.Add("press");
+            c.Add("frames 1");
+        }
+        Run(c.ToArray());
+    }
+
+    public static void Drag(params float[] xy)
+    {
+        Press(xy);
+        Run("release", "frames 1");
     }
 
     public static T Get<T>(int index = 0) where T : Component
