@@ -115,7 +115,7 @@ public static class Host
     static object Parse(string text, Type type)
     {
         if (typeof(Component).IsAssignableFrom(type))
-            return Find(type.Name);
+            return Find(text);
         if (type.IsEnum)
             return Enum.Parse(type, text);
         if (type == typeof(Vector3) || type == typeof(Vector2))

@@ -19,7 +19,7 @@ public static class MainScene
         cm.mazeTips.AddRange(new[] { "用铅笔画出迷宫的墙", "移动屏幕可以设置蛇的起点", "吃完所有豆子即可通关" });
 
         Transform canvas = Obj<Canvas>("Canvas").transform;
-        Material lineMaterial = new Material();
+        Material lineMaterial = new Material(Shader.Find("Sprites/Default"));
         Transform beanParent = Obj("BeanParent").transform;
 
         SnakeManager sm = Obj<SnakeManager>("SnakeManager");

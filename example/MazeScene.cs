@@ -12,7 +12,7 @@ public static class MazeScene
         CinemachineVirtualCamera vcam = Obj<CinemachineVirtualCamera>("CM vcam");
         vcam.m_Lens.OrthographicSize = 15;
         Transform canvas = Obj<Canvas>("Canvas").transform;
-        Material lineMaterial = new Material();
+        Material lineMaterial = new Material(Shader.Find("Sprites/Default"));
 
         MazeCard maze = Obj<MazeCard>("MazeCard");
         maze.loadPanel = NewLoadPanel(canvas);

@@ -57,6 +57,8 @@ public class MainSceneTests
         Assert.All(score.texts, t => Assert.NotEqual("", t.text));
         Assert.Equal("当前速度:35", score.texts[5].text);
         Assert.Equal((Vector2)head.transform.position, (Vector2)Camera.main.transform.position);
+        Play.Run("set MapController#0.rightLineIs MapController#1"); // the start's set takes the object named
+        Assert.Same(right, left.rightLineIs);
 
         // seed 12345 starts the head at (-52, 43): the 3x3 ground blocks of 75 gather round the camera's block
         Replay(12345);
@@ -156,6 +158,8 @@ public class MainSceneTests
         Assert.Equal(1, SM.tailKnockCount);
         Assert.Equal(1.7f, Head.w_Length, 3);
         Assert.True(bullet && Vector3.Distance(shot, bullet.transform.position) > 10);
+        Vector3 flown = (bullet.transform.position - shot).normalized; // the bullet's head faces its way, left or right
+        Assert.True(Vector3.Distance(bullet.headPhoto.rotation * Vector3.up, flown) < 1e-3f);
 
         Steer(8, 410);
         Assert.False(food);

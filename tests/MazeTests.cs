@@ -70,6 +70,16 @@ public class MazeTests
         float ink = 1 - 12 * 8 * Mathf.Sin(0.075f) / 25; // 12 charged steps of 0.6, refillStep 25
         Assert.Equal(ink, PM.PenCapacity.fillAmount, 3);
         Assert.Equal(Mathf.FloorToInt(ink * 100) + " %", PM.PenPercent.text);
+        // a slow drag adds a point each 0.45 and pays for all of it; below a third the ink bar blends red to yellow
+        float[] slow = new float[162];
+        for (int i = 0; i < 81; i++)
+        {
+            slow[2 * i] = -6 + i * 0.15f;
+            slow[2 * i + 1] = -6;
+        }
+        Play.Drag(slow);
+        Assert.Equal(ink - 25 * 0.45f / 25, PM.PenCapacity.fillAmount, 2);
+        Assert.Equal(Color.Lerp(Color.red, Color.yellow, PM.PenCapacity.fillAmount * 3).g, PM.PenCapacity.color.g, 3);
     }
 
     [Fact]
@@ -290,6 +300,8 @@ public class MazeTests
         Play.Run("call RoomSystem.OnClickCreateRoom");
         Assert.True(room.roomIF.gameObject.activeSelf && !room.roomDD.gameObject.activeSelf && !inRoom());
         Play.Run("call RoomSystem.OnClickCreateRoom");
+        Assert.True(inRoom());
+        Play.Run("call RoomSystem.OnClickExitRoom", "call RoomSystem.OnClickJoinRoom"); // exit leaves join chosen
         Assert.True(inRoom());
     }
 

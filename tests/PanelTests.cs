@@ -30,6 +30,8 @@ public class PanelTests
     public void TheLastHeadsDeathShowsTheEndPanelAndWritesARecord()
     {
         string data = Play.Boot();
+        Directory.CreateDirectory(Path.Combine(data, "SaveFile"));
+        File.WriteAllText(Path.Combine(data, "SaveFile", "3.dat"), "not a record"); // written anew
         Play.Run("set CardManager.rePlaySeed 3", "call MainCard.OnClickReLoadCard");
         FlipIntoTheWall();
         SnakeManager sm = Main.snakeManager;

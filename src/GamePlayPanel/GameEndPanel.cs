@@ -49,7 +49,7 @@ public class GameEndPanel : MonoBehaviour
         float msec = gameTime % 60;
         int sec = (int)(gameTime / 60);
         int min = sec / 60;
-        timeT.text = min.ToString("00") + ":" + sec.ToString("00") + ":" + msec.ToString("00.000");
+        timeT.text = min.ToString("00") + ":" + (sec % 60).ToString("00") + ":" + msec.ToString("00.000");
 
         isDoneT.text = isDone ? "是" : "否";
         mapNameT.text = _mn;

@@ -56,7 +56,7 @@ public class PausePanel : MonoBehaviour
     {
         while (true)
         {
-            double angle = (System.DateTime.Now.Hour % 12) * 30f + System.DateTime.Now.Minute / 60 * 0.5f + (System.DateTime.Now.Second / 60d * 0.008333f);
+            double angle = (System.DateTime.Now.Hour % 12) * 30f + System.DateTime.Now.Minute * 0.5f + (System.DateTime.Now.Second / 60d * 0.008333f);
             double rad = angle / 360 * (2 * System.Math.PI);
             double x = System.Math.Sin(rad);
             double y = System.Math.Cos(rad);

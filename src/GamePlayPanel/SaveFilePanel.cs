@@ -73,12 +73,12 @@ public class SaveFilePanel : MonoBehaviour
                 {
                     nodeSave = xmld.CreateElement("UserSaveFiles");
                 }
+                isHave = true;
             }
             catch
             {
                 nodeSave = xmld.CreateElement("UserSaveFiles");
             }
-            isHave = true;
         }
         else
         {
@@ -113,7 +113,7 @@ public class SaveFilePanel : MonoBehaviour
             float msec = snake.takeTime % 60;
             int sec = (int)(snake.takeTime / 60);
             int min = sec / 60;
-            nodelist[0].InnerText = min.ToString("00") + ":" + sec.ToString("00") + ":" + msec.ToString("00.000");
+            nodelist[0].InnerText = min.ToString("00") + ":" + (sec % 60).ToString("00") + ":" + msec.ToString("00.000");
 
             nodelist = nodeSave.GetElementsByTagName("行进速度");
             nodelist[0].InnerText = snake.startSpeed.ToString();
@@ -170,7 +170,7 @@ public class SaveFilePanel : MonoBehaviour
             int sec = (int)(snake.takeTime / 60);
             int min = sec / 60;
 
-            childNode.InnerText = min.ToString("00") + ":" + sec.ToString("00") + ":" + msec.ToString("00.000"); ;
+            childNode.InnerText = min.ToString("00") + ":" + (sec % 60).ToString("00") + ":" + msec.ToString("00.000"); ;
             nodeSave.AppendChild(childNode);
 
             childNode = xmld.CreateElement("行进速度");
@@ -341,7 +341,7 @@ public class SaveFilePanel : MonoBehaviour
             sfi.childCount.text = nodelist[0].InnerText;
         }
 
-        Vector2 v = new Vector2(0, context.childCount * 175);
+        Vector2 v = new Vector2(0, files.Length * 175);
         RectTransform rtf = context.GetComponent<RectTransform>();
         v.x = rtf.sizeDelta.x;
 

@@ -7,59 +7,47 @@ public class ScoreManager : MonoBehaviour
     /// <summary>
     /// 最佳穿宽
     /// </summary>
-    [HideInInspector]
     public float bestBodyWidth { get { return SM.bestBodyWidth; } }
     /// <summary>
     /// 当前宽度
     /// </summary>
-    [HideInInspector]
     public float nowBodyWidth { get { return SM.nowBodyWidth; } }
     /// <summary>
     /// 后代总数
     /// </summary>
-    [HideInInspector]
     public int childCount { get { return (SM.dieCount + SM.dieChildCount-1)>=0? SM.dieCount + SM.dieChildCount - 1:0; } }
     /// <summary>
     /// 尾巴长度
     /// </summary>
-    [HideInInspector]
     public float tailLenght { get { return SM.tailLenght; } }
     /// <summary>
     /// 迁移距离
     /// </summary>
-    [HideInInspector]
     public float walkDistance { get {return SM.walkDistance; } }
     /// <summary>
     /// 当前速度
     /// </summary>
-    [HideInInspector]
     public float speed { get {return SM.speed; } }
     /// <summary>
     /// 当前方向
     /// </summary>
-    [HideInInspector]
     public Vector2 nowDir { get {return SM.nowDir; } }
-    [HideInInspector]
     public Vector2 bestDir { get { return SM.bestDir; } }
     /// <summary>
     /// 头陨落数
     /// </summary>
-    [HideInInspector]
     public int dieCount { get {return SM.dieCount; } }
     /// <summary>
     /// 后陨落数
     /// </summary>
-    [HideInInspector]
     public int dieChildCount { get {return SM.dieChildCount; } }
     /// <summary>
     /// 尾部撞击
     /// </summary>
-    [HideInInspector]
     public int tailKnockCount { get {return SM.tailKnockCount; } }
     /// <summary>
     /// 尾部宽度
     /// </summary>
-    [HideInInspector]
     public float tailWidth { get {return SM.tailWidth; } }
     /// <summary>
     /// 近墙距离
@@ -144,6 +132,6 @@ public class ScoreManager : MonoBehaviour
         float microseconds = takeTime % 60f;
         int seconds = (int)(takeTime / 60f);
         int minutes = seconds / 60;
-        texts[17].text = "消耗时间: " + minutes.ToString("00") + ":" + seconds.ToString("00") + ":" + microseconds.ToString("00.000");
+        texts[17].text = "消耗时间: " + minutes.ToString("00") + ":" + (seconds % 60).ToString("00") + ":" + microseconds.ToString("00.000");
     }
 }

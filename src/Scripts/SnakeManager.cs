@@ -70,7 +70,6 @@ public class SnakeManager : MonoBehaviour
     /// </summary>
     [HideInInspector]
     private float _walkDistance;
-    [HideInInspector]
     public float walkDistance { get{ return Mathf.Abs(_walkDistance); }}
     /// <summary>
     /// 当前速度
@@ -145,6 +144,7 @@ public class SnakeManager : MonoBehaviour
         if (_currentWidth < bestBodyWidth)
         {
             bestBodyWidth = _currentWidth;
+            nowBodyWidth = _currentWidth;
         }
         else
         {
@@ -283,7 +283,10 @@ public class SnakeManager : MonoBehaviour
         topHead.parent = null;
         topHead.isHead = true;
         topHead.dieTag = headDieTag;
-        lineCollison.trailRenderer = nextSnake.trailRenderer;
-        lineCollison.player = topHead.GetComponent<Collider2D>();
+        if (lineCollison)
+        {
+            lineCollison.trailRenderer = nextSnake.trailRenderer;
+            lineCollison.player = topHead.GetComponent<Collider2D>();
+        }
     }
 }

@@ -16,7 +16,7 @@ public class Test: MonoBehaviour
         if(A != null && a != null)
         {
             
-            print("[A," + A.position + "][a," + a.position + "," + A.worldToLocalMatrix.MultiplyVector(a.position) + ",]");
+            print("[A," + A.position + "][a," + a.position + "," + A.worldToLocalMatrix.MultiplyPoint3x4(a.position) + ",]");
         }
 
     }

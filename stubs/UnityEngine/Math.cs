@@ -40,6 +40,8 @@ public struct Vector2
         if (denom < 1e-15f) return 0;
         return (float)System.Math.Acos(Mathf.Clamp(Dot(from, to) / denom, -1, 1)) * Mathf.Rad2Deg;
     }
+    // positive when to lies counter-clockwise of from
+    public static float SignedAngle(Vector2 from, Vector2 to) => Angle(from, to) * (from.x * to.y - from.y * to.x < 0 ? -1 : 1);
 
 
     public override string ToString() => "(" + Mathf.F(x, "F2") + ", " + Mathf.F(y, "F2") + ")";

@@ -99,6 +99,7 @@ namespace UnityEngine
         public static void DrawWireSphere(Vector3 center, float radius) { }
     }
 
+    [AttributeUsage(AttributeTargets.Field)]
     public class HideInInspector : Attribute { }
     public class SpaceAttribute : Attribute
     {

@@ -4,9 +4,16 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
+    // a shader is known by its name only
+    public class Shader : Object
+    {
+        public static Shader Find(string name) { return new Shader { name = name }; }
+    }
+
     public class Material : Object
     {
         public Color color = Color.white;
+        public Material(Shader shader) { }
     }
 
     public class Renderer : Component

@@ -30,7 +30,7 @@ public class FoodBase : MonoBehaviour {
         move = true;
         moveDir = _t;
         if (headPhoto) {
-            float angle = -Vector2.Angle(moveDir, Vector2.up);
+            float angle = Vector2.SignedAngle(Vector2.up, moveDir);
             headPhoto.transform.localEulerAngles = new Vector3(0, 0, angle);
         }
     }

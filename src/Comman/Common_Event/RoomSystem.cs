@@ -71,6 +71,9 @@ public class RoomSystem : MonoBehaviour {
         cb_Create.normalColor = Color.gray;
         CreateRoomBtn.colors = cb_Create;
 
+        roomIF.gameObject.SetActive(false);
+        roomDD.gameObject.SetActive(true);
+
         roomIF.interactable = true;
         roomDD.interactable = true;
         JoinRoomBtn.interactable = true;

@@ -77,6 +77,8 @@ public class CardsSavePanel : MonoBehaviour {
                 mci.bestName.text = string.Empty;
                 mci.bestTalk.text = string.Empty;
                 mci.bestTime.text = string.Empty;
+                mci.mapStar.text = string.Empty;
+                mci.maperName.text = string.Empty;
             }
             mci.gameObject.SetActive(true);
         }
@@ -119,7 +121,7 @@ public class CardsSavePanel : MonoBehaviour {
         for (; i < currChildCount; i++) {
             itemContext.GetChild(i + 1).gameObject.SetActive(false);
         }
-        Vector2 currConSize = new Vector2(0, 40 + (itemContext.childCount - 1) * 85);
+        Vector2 currConSize = new Vector2(0, 40 + files.Length * 85);
         RectTransform currContextRect = itemContext.GetComponent<RectTransform>();
         currConSize.x = currContextRect.sizeDelta.x;
         currContextRect.sizeDelta = currConSize;

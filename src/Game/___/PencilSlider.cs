@@ -15,7 +15,7 @@ public class PencilSlider : MonoBehaviour {
         int a = (int)(image.fillAmount / avg);        
         a = (a >= colors.Count - 1) ? colors.Count - 2 : (int)(image.fillAmount / avg);
         int b = a + 1;
-        Color color = Color.Lerp(colors[a], colors[b], (image.fillAmount - a * avg) / (b - b * avg));
+        Color color = Color.Lerp(colors[a], colors[b], (image.fillAmount - a * avg) / avg);
 
         image.color = color;
     }

@@ -88,7 +88,7 @@ public class PencilManager : MonoBehaviour
         if (Input.touchCount > 0)
         {
             //如果触碰到UI  
-            if (EventSystem.current.IsPointerOverGameObject(Input.GetTouch(0).fingerId))
+            if (EventSystem.current.IsPointerOverGameObject(Input.GetTouch(0).fingerId) && this.stopHolding)
             {
                 isTouchUI = true;
                 return;
@@ -341,6 +341,7 @@ public class PencilManager : MonoBehaviour
     {
         _value = PenCapacity.fillAmount + _value > 1 ? 1 : PenCapacity.fillAmount + _value;
         PenCapacity.fillAmount = _value;
+        PenPercent.text = Mathf.FloorToInt(PenCapacity.fillAmount * 100) + " %";
     }
 
     public void SetCurveLine(bool _is)
@@ -425,7 +426,7 @@ public class PencilManager : MonoBehaviour
     /// </summary>
     void MakePaintRefill()
     {
-        float f = Vector3.Distance(LastMosPos, curMousePosition);
+        float f = Vector2.Distance(listPoint[listPoint.Count - 1], curMousePosition);
         Pencil.position = new Vector3(LastMosPos.x, LastMosPos.y, 0);
         Pencil.gameObject.SetActive(true);
         Pencil.GetComponent<TrignometricRotation>().enabled = true;
@@ -594,6 +595,7 @@ public class PencilManager : MonoBehaviour
             Destroy(pencilLines[i].gameObject);
         }
         pencilLines.Clear();
+        selectLines.Clear();
     }
 
     private void OnDrawGizmos()
