@@ -46,10 +46,10 @@ public class GameEndPanel : MonoBehaviour
 
         playernameT.text = _n;
 
-        float msec = gameTime % 60;
-        int sec = (int)(gameTime / 60);
-        int min = sec / 60;
-        timeT.text = min.ToString("00") + ":" + (sec % 60).ToString("00") + ":" + msec.ToString("00.000");
+        float seconds = gameTime % 60;
+        int minutes = (int)(gameTime / 60);
+        int hours = minutes / 60;
+        timeT.text = hours.ToString("00") + ":" + (minutes % 60).ToString("00") + ":" + seconds.ToString("00.000");
 
         isDoneT.text = isDone ? "是" : "否";
         mapNameT.text = _mn;
@@ -59,10 +59,10 @@ public class GameEndPanel : MonoBehaviour
         {
             bestName.text = ml.bestPlayerName;
             bestTalk.text = ml.talk;
-            float msec2 = ml.bestTimer % 60;
-            int sec2 = (int)(ml.bestTimer / 60);
-            int min2 = sec2 / 60;
-            bestTime.text = min2.ToString("00") + ":" + sec2.ToString("00") + ":" + msec2.ToString("00.000");
+            float bestSeconds = ml.bestTimer % 60;
+            int bestMinutes = (int)(ml.bestTimer / 60);
+            int bestHours = bestMinutes / 60;
+            bestTime.text = bestHours.ToString("00") + ":" + bestMinutes.ToString("00") + ":" + bestSeconds.ToString("00.000");
 
             isBest = false;
 

@@ -110,10 +110,10 @@ public class SaveFilePanel : MonoBehaviour
 
             nodelist = nodeSave.GetElementsByTagName("游玩时间");
 
-            float msec = snake.takeTime % 60;
-            int sec = (int)(snake.takeTime / 60);
-            int min = sec / 60;
-            nodelist[0].InnerText = min.ToString("00") + ":" + (sec % 60).ToString("00") + ":" + msec.ToString("00.000");
+            float seconds = snake.takeTime % 60;
+            int minutes = (int)(snake.takeTime / 60);
+            int hours = minutes / 60;
+            nodelist[0].InnerText = hours.ToString("00") + ":" + (minutes % 60).ToString("00") + ":" + seconds.ToString("00.000");
 
             nodelist = nodeSave.GetElementsByTagName("行进速度");
             nodelist[0].InnerText = snake.startSpeed.ToString();
@@ -166,11 +166,11 @@ public class SaveFilePanel : MonoBehaviour
 
             childNode = xmld.CreateElement("游玩时间");
 
-            float msec = snake.takeTime % 60;
-            int sec = (int)(snake.takeTime / 60);
-            int min = sec / 60;
+            float seconds = snake.takeTime % 60;
+            int minutes = (int)(snake.takeTime / 60);
+            int hours = minutes / 60;
 
-            childNode.InnerText = min.ToString("00") + ":" + (sec % 60).ToString("00") + ":" + msec.ToString("00.000"); ;
+            childNode.InnerText = hours.ToString("00") + ":" + (minutes % 60).ToString("00") + ":" + seconds.ToString("00.000");
             nodeSave.AppendChild(childNode);
 
             childNode = xmld.CreateElement("行进速度");

@@ -129,9 +129,9 @@ public class ScoreManager : MonoBehaviour
         // 判断显示效果
         safeLevelShow.fillAmount = nearWall>8?(float)safeLevel / 90:(float)safeLevel / 135;
         texts[16].text = "豆子数量:" + SM.beanCount;
-        float microseconds = takeTime % 60f;
-        int seconds = (int)(takeTime / 60f);
-        int minutes = seconds / 60;
-        texts[17].text = "消耗时间: " + minutes.ToString("00") + ":" + (seconds % 60).ToString("00") + ":" + microseconds.ToString("00.000");
+        float seconds = takeTime % 60f;
+        int minutes = (int)(takeTime / 60f);
+        int hours = minutes / 60;
+        texts[17].text = "消耗时间: " + hours.ToString("00") + ":" + (minutes % 60).ToString("00") + ":" + seconds.ToString("00.000");
     }
 }
