@@ -88,16 +88,15 @@ public static class MRandom
         return Value;
     }
 
-    public static float Range(float min, float max, bool dir = true, int jindu = 4)
+    public static float Range(float min, float max, bool dir = true, int precision = 4)
     {
-        int diject = GetFloat(min, max, 4);
-        int min1 = (int) (min * diject);
-        int max1 = (int) (max * diject);
+        int scale = GetDecimalScale(min, max, precision);
+        int min1 = (int) (min * scale);
+        int max1 = (int) (max * scale);
         JumpIndex(min1, max1, dir ? 1 : -1);
 
         Value = UnityEngine.Random.Range(min1, max1);
-        float value = (float) Value / (float) diject;
-        return value;
+        return (float) Value / scale;
     }
 
     public static void NextInit(int seed = 0)
@@ -107,8 +106,8 @@ public static class MRandom
 
     public static float Next(float min, float max)
     {
-        int diject = GetFloat(min, max, 4);
-        return R.Next((int) (min * diject), (int) (max * diject)) / (float) diject;
+        int scale = GetDecimalScale(min, max, 4);
+        return R.Next((int) (min * scale), (int) (max * scale)) / (float) scale;
     }
     public static int Next(int min, int max)
     {
@@ -120,25 +119,25 @@ public static class MRandom
     /// </summary>
     /// <param name="min"></param>
     /// <param name="max"></param>
-    /// <param name="jindu"></param>
+    /// <param name="precision"></param>
     /// <returns></returns>
-    public static int GetFloat(float min, float max, int jindu = 4)
+    public static int GetDecimalScale(float min, float max, int precision = 4)
     {
         string[] ss = min.ToString().Split('.');
-        int l = ss.Length > 1 ? ss[1].Length : 0;
+        int minDecimals = ss.Length > 1 ? ss[1].Length : 0;
 
         ss = max.ToString().Split('.');
-        int r = ss.Length > 1 ? ss[1].Length : 0;
-        int ee = 1;
-        int len = l > r ? l : r;
-        if (len == 0)
+        int maxDecimals = ss.Length > 1 ? ss[1].Length : 0;
+        int scale = 1;
+        int decimals = minDecimals > maxDecimals ? minDecimals : maxDecimals;
+        if (decimals == 0)
         {
-            len = jindu;
+            decimals = precision;
         }
-        for (int i = 0; i < len; i++)
+        for (int i = 0; i < decimals; i++)
         {
-            ee *= 10;
+            scale *= 10;
         }
-        return ee;
+        return scale;
     }
 }
