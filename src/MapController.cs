@@ -40,9 +40,7 @@ public class MapController : MonoBehaviour
 
     public DirController dirController;
 
-    #region MMMM
     Vector2[] points;
-    #endregion
 
     public Vector2 MapStartMake()//初始化不受玩家靠近控制。
     {
@@ -252,7 +250,7 @@ public class MapController : MonoBehaviour
         lineColl.points = lifePath.ToArray();
     }
 
-    public static Vector2[] GetCurvePoints(Vector2[] path,int sommth = 30)
+    public static Vector2[] GetCurvePoints(Vector2[] path,int smooth = 30)
     {
         Vector3[] path1 = new Vector3[path.Length];
         for (int i = 0; i < path1.Length; i++)
@@ -260,7 +258,7 @@ public class MapController : MonoBehaviour
             path1[i] = path[i];
         }
 
-        path1 = GetCurvePoints(path1,sommth);
+        path1 = GetCurvePoints(path1,smooth);
         path = new Vector2[path1.Length];
         for (int i = 0; i < path.Length; i++)
         {
@@ -270,7 +268,7 @@ public class MapController : MonoBehaviour
         return path;
     }
 
-    public static Vector3[] GetCurvePoints(Vector3[] path, int sommth = 30)
+    public static Vector3[] GetCurvePoints(Vector3[] path, int smooth = 30)
     {
         Vector3[] path1;
 
@@ -279,7 +277,7 @@ public class MapController : MonoBehaviour
 
         Vector3 vector = Interp(vector3s, 0);
 
-        int SmoothAmount = path.Length * sommth;
+        int SmoothAmount = path.Length * smooth;
         path1 = new Vector3[SmoothAmount + 1];
         path1[0] = vector;
         for (int i = 1; i <= SmoothAmount; i++)
@@ -315,17 +313,16 @@ public class MapController : MonoBehaviour
     //找一个离玩家最近的点
     public Vector2 GetLineContextPoint(Vector2 point)
     {
-        Vector2[] partFly = lifePath;
-        Vector2 tempPoint = partFly[0];
-        float distance = Vector2.Distance(point, partFly[0]);
+        Vector2 tempPoint = lifePath[0];
+        float distance = Vector2.Distance(point, lifePath[0]);
 
-        for (int i = 1; i < partFly.Length; i++)
+        for (int i = 1; i < lifePath.Length; i++)
         {
-            float tempDis = Vector2.Distance(point, partFly[i]);
+            float tempDis = Vector2.Distance(point, lifePath[i]);
             if (distance > tempDis)
             {
                 distance = tempDis;
-                tempPoint = partFly[i];
+                tempPoint = lifePath[i];
             }
         }
         return tempPoint;
