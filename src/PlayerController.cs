@@ -139,9 +139,9 @@ public class PlayerController : MonoBehaviour {
                 if (Input.GetKeyDown(KeyCode.X)) {
                     w_Length += 0.1f;
                 }
-                Vector2Int pp = Vect2Int(transform.position);
-                if (!walkPoint.Contains(pp)) {
-                    walkPoint[walkIndex] = pp;
+                Vector2Int cell = Vect2Int(transform.position);
+                if (!walkPoint.Contains(cell)) {
+                    walkPoint[walkIndex] = cell;
                     SM.UpdateWalkDistance(Vector2.Distance(walkPoint[walkPreIndex], walkPoint[walkIndex]));
                     walkPreIndex = walkIndex;
                     walkIndex = ++walkIndex % 50;
@@ -155,7 +155,7 @@ public class PlayerController : MonoBehaviour {
         }
     }
     public bool isAIContro = false;
-    Vector2[] parentLevents;//缓存位置
+    Vector2[] parentPath;//缓存位置
 
     int walkIndex = 0;
     int walkPreIndex = 0;
@@ -167,7 +167,7 @@ public class PlayerController : MonoBehaviour {
     /// <summary>
     /// 身体寿命
     /// </summary>
-    int isUpBestD = 0;
+    int framesSinceBestDir = 0;
     Vector2 bestDir = Vector2.zero;
     void BodyLifeLevel() {
         SM.tailLenght = w_Length;
@@ -183,8 +183,8 @@ public class PlayerController : MonoBehaviour {
                 SM.SnakeHeadFinsh(true);//主角死亡
             }
         }
-        if (isUpBestD++ > 10) {
-            isUpBestD = 0;
+        if (framesSinceBestDir++ > 10) {
+            framesSinceBestDir = 0;
             if (CardManager.Instance.gameType == GameType.Maze) {
                 float minDis = float.MaxValue;
                 for (int i = 0; i < foods.Length; i++) {
@@ -244,7 +244,7 @@ public class PlayerController : MonoBehaviour {
 
         if (_bestDir != Vector3.zero && _path != null) {
             bestDier = _bestDir;
-            parentLevents = _path;
+            parentPath = _path;
             StartCoroutine("MoveToParent");
         }
         else {
@@ -320,11 +320,10 @@ public class PlayerController : MonoBehaviour {
 
     public void AddSelfColor(Color _color) {
         bool isHava = false;
-        Color newC = _color;
         GradientColorKey[] gradientColorKeys = trailRenderer.colorGradient.colorKeys;
         for (int i = 0; i < gradientColorKeys.Length; i++) {
 
-            if (gradientColorKeys[i].color == newC) {
+            if (gradientColorKeys[i].color == _color) {
                 isHava = true;
                 break;
             }
@@ -332,7 +331,7 @@ public class PlayerController : MonoBehaviour {
         float cellLenth = 1f / gradientColorKeys.Length;
         if (!isHava) {
             Color old = head.color;
-            head.color = newC;
+            head.color = _color;
             List<GradientColorKey> colorKeyList = new List<GradientColorKey>();
             Gradient grad = new Gradient();
             int index = 0;
@@ -360,23 +359,21 @@ public class PlayerController : MonoBehaviour {
     }
 
     IEnumerator MoveToParent() {
-        int parentLeventsIndex = 0;
-        Vector3[] path = new Vector3[parentLevents.Length];
-        for (int i = 0; i < parentLevents.Length; i++) {
-            path[i] = parentLevents[i];
+        int parentPathIndex = 0;
+        Vector3[] path = new Vector3[parentPath.Length];
+        for (int i = 0; i < parentPath.Length; i++) {
+            path[i] = parentPath[i];
         }
         path = MapController.GetCurvePoints(path, 2);
 
         //child逻辑
-        while (parentLevents != null) {
-            if (++parentLeventsIndex < path.Length) {
-                transform.position = (path[parentLeventsIndex]);
+        while (parentPath != null) {
+            if (++parentPathIndex < path.Length) {
+                transform.position = (path[parentPathIndex]);
 
             }
             else
-                parentLevents = null;
-            Vector3 selfP = transform.position;
-            selfP.z = -10;
+                parentPath = null;
             yield return null;
         }
 
