@@ -68,7 +68,7 @@ public class PencilManager : MonoBehaviour
         curMousePosition = Camera.main.ScreenToWorldPoint(Input.mousePosition);
 
         IfGetPointJustRead();
-        PencilCamreaFollow();
+        PencilCameraFollow();
         if (CanDraw && !isTouchUI)
         {
             DrawLine();
@@ -220,9 +220,9 @@ public class PencilManager : MonoBehaviour
                                     newPoints.Add(listPoint[i]);
                                 }
                                 newPoints.Add(listPoint[listPoint.Count - 1]);
-                                Vector3[] A = MapController.GetCurvePoints(newPoints.ToArray(), 10);
-                                currentLineRenderer.positionCount = A.Length;
-                                currentLineRenderer.SetPositions(A);
+                                Vector3[] curvePoints = MapController.GetCurvePoints(newPoints.ToArray(), 10);
+                                currentLineRenderer.positionCount = curvePoints.Length;
+                                currentLineRenderer.SetPositions(curvePoints);
 
                             }
                         }
@@ -414,7 +414,7 @@ public class PencilManager : MonoBehaviour
     /// <summary>
     /// 摄像机跟随绘笔头
     /// </summary>
-    void PencilCamreaFollow()
+    void PencilCameraFollow()
     {
         if (pencilLineCamera)
         {
@@ -426,14 +426,14 @@ public class PencilManager : MonoBehaviour
     /// </summary>
     void MakePaintRefill()
     {
-        float f = Vector2.Distance(listPoint[listPoint.Count - 1], curMousePosition);
+        float distance = Vector2.Distance(listPoint[listPoint.Count - 1], curMousePosition);
         Pencil.position = new Vector3(LastMosPos.x, LastMosPos.y, 0);
         Pencil.gameObject.SetActive(true);
         Pencil.GetComponent<TrignometricRotation>().enabled = true;
         //无限颜料模式
         if (!isEndLess)
         {
-            PenCapacity.fillAmount = PenCapacity.fillAmount - f / refillStep;
+            PenCapacity.fillAmount = PenCapacity.fillAmount - distance / refillStep;
         }
         PenPercent.text = Mathf.FloorToInt(PenCapacity.fillAmount * 100) + " %";
     }
@@ -470,9 +470,8 @@ public class PencilManager : MonoBehaviour
                     {
                         //计算比值，得到吸附点
                         tempDis = tempDis / Vector2.Distance(edgeCollider.points[edgeCollider.pointCount - 1], edgeCollider.points[0]);
-                        Vector2 xx = edgeCollider.points[edgeCollider.pointCount - 1] - edgeCollider.points[0];
-                        Vector2 p0 = edgeCollider.points[0] + xx * tempDis;
-                        point = p0;
+                        Vector2 lineDir = edgeCollider.points[edgeCollider.pointCount - 1] - edgeCollider.points[0];
+                        point = edgeCollider.points[0] + lineDir * tempDis;
                     }
                 }
             }
@@ -492,10 +491,10 @@ public class PencilManager : MonoBehaviour
             }
             for (int j = 0; j < listCheckPoint.Count; j++)
             {
-                float currDesyance = Vector2.Distance(mousePosition, listCheckPoint[j]);
-                if (distance > currDesyance)
+                float currDistance = Vector2.Distance(mousePosition, listCheckPoint[j]);
+                if (distance > currDistance)
                 {
-                    distance = currDesyance;
+                    distance = currDistance;
                     point = listCheckPoint[j];
                 }
             }
@@ -575,7 +574,7 @@ public class PencilManager : MonoBehaviour
 
         if (!isCheck)
         {
-            GameObject bean = Instantiate(beanPrefab, beanParent) as GameObject;
+            GameObject bean = Instantiate(beanPrefab, beanParent);
             if (isPaintCarding)
             {
                 Destroy(bean.GetComponent<FoodBase>());
