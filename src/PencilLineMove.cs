@@ -7,7 +7,7 @@ public class PencilLineMove : MonoBehaviour {
     public GameObject arrow;
     private bool isOnceDown = false;
     private bool isMove = false;
-    private uint dirtColl = 0;//1：x 2:y 3：z 
+    private uint arrowAxis = 0;//1：x 2:y 3：z 
 
     private Transform selectTrans = null;
     private Vector2 selectStep = Vector2.zero;
@@ -33,7 +33,7 @@ public class PencilLineMove : MonoBehaviour {
     public void OffLineMove() {
         arrow.SetActive(false);
         gameObject.SetActive(false);
-        dirtColl = 0;
+        arrowAxis = 0;
     }
 
     void Update() {
@@ -57,10 +57,9 @@ public class PencilLineMove : MonoBehaviour {
             Transform[] currTransArr = PM.LightCurrSelectLine(curMousePosition);
             Transform currTransL = null;
 
-            bool hasA = false;
             if (currTransArr != null) {
                 for (int i = 0; i < currTransArr.Length; i++) {
-                    if (!hasA && currTransArr[i].tag == "Arrow") {
+                    if (currTransArr[i].tag == "Arrow") {
                         currTransL = currTransArr[i];
                         break;
                     }
@@ -69,28 +68,28 @@ public class PencilLineMove : MonoBehaviour {
             }
 
             if (currTransL && currTransL.tag == "Arrow") {
-                dirtColl = uint.Parse(currTransL.name);
-                if (dirtColl != 0) {
+                arrowAxis = uint.Parse(currTransL.name);
+                if (arrowAxis != 0) {
                     isMove = true;
                     arrowStep = mousePosition - transform.position;
                     selectStep = new Vector2(curMousePosition.x - selectTrans.position.x, curMousePosition.y - selectTrans.position.y);
                 }
             } else if (currTransL) {
-                dirtColl = 0;
+                arrowAxis = 0;
                 selectTrans = currTransL;
                 transform.position = new Vector3(curMousePosition.x, curMousePosition.y, -1);
             } else {
                 isOnceDown = false;
-                dirtColl = 0;
+                arrowAxis = 0;
                 arrow.SetActive(false);
             }
-            UpdataArrowColor();
+            UpdateArrowColor();
         } else if (isMove && Input.GetMouseButton(0)) {
             Vector3 currV3 = PM.CurrMousePosit;
             currV3.z = -1;
             currV3 -= arrowStep;
             Vector3 currselectV3 = PM.CurrMousePosit - selectStep;
-            switch (dirtColl) {
+            switch (arrowAxis) {
                 case 1:
                     currV3.x = transform.position.x;
                     currselectV3.x = selectTrans.position.x;
@@ -112,8 +111,8 @@ public class PencilLineMove : MonoBehaviour {
             }
         } else if (Input.GetMouseButtonUp(0)) {
             isMove = false;
-            dirtColl = 0;
-            UpdataArrowColor();
+            arrowAxis = 0;
+            UpdateArrowColor();
         }
     }
 
@@ -130,8 +129,8 @@ public class PencilLineMove : MonoBehaviour {
 
     }
 
-    void UpdataArrowColor() {
-        switch (dirtColl) {
+    void UpdateArrowColor() {
+        switch (arrowAxis) {
             case 1:
                 arrows[0].color = new Color(1f, 1f, 0f);
                 break;
