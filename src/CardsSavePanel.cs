@@ -40,8 +40,6 @@ public class CardsSavePanel : MonoBehaviour {
             return;
         }
 
-        SavePencilLine spl = new SavePencilLine();
-
         string[] files = Directory.GetFiles(Application.persistentDataPath + "/Maps/");
 
         int currChildCount = itemContext.childCount - 1;
@@ -49,13 +47,12 @@ public class CardsSavePanel : MonoBehaviour {
         //先用缓存的
         for (; i < files.Length && i < currChildCount; i++) {
             MapCardItem mci = itemContext.GetChild(i + 1).GetComponent<MapCardItem>();
-            SavePencilLine.MLine ml = null;
             mci.transform.SetParent(itemContext);
             string[] currFileP = files[i].Split('/');
             string fileName = currFileP[currFileP.Length - 1];
             fileName = fileName.Replace(".by", string.Empty);
             mci.mapName.text = fileName;
-            ml = SavePencilLine.GetSaveMapInfo(fileName);
+            SavePencilLine.MLine ml = SavePencilLine.GetSaveMapInfo(fileName);
             if(ml!=null) {
                 mci.bestName.text = ml.bestPlayerName;
                 mci.bestTalk.text = ml.talk;
@@ -85,7 +82,6 @@ public class CardsSavePanel : MonoBehaviour {
         //实例化新的预制件体
         for (; i < files.Length; i++) {
             MapCardItem mci = Instantiate(itemPrefab).GetComponent<MapCardItem>();
-            SavePencilLine.MLine ml = null;
             mci.cardsSavePanel = this;
             mci.transform.SetParent(itemContext);
             mci.transform.localScale = Vector3.one;
@@ -93,7 +89,7 @@ public class CardsSavePanel : MonoBehaviour {
             string fileName = currFileP[currFileP.Length - 1];
             fileName = fileName.Replace(".by", string.Empty);
             mci.mapName.text = fileName;
-            ml = SavePencilLine.GetSaveMapInfo(fileName);
+            SavePencilLine.MLine ml = SavePencilLine.GetSaveMapInfo(fileName);
             if (ml != null) {
                 mci.bestName.text = ml.bestPlayerName;
                 mci.bestTalk.text = ml.talk;

@@ -13,7 +13,7 @@ public class PencilSlider : MonoBehaviour {
     void OnRenderObject() {
         float avg = 1f / colors.Count;
         int a = (int)(image.fillAmount / avg);        
-        a = (a >= colors.Count - 1) ? colors.Count - 2 : (int)(image.fillAmount / avg);
+        a = (a >= colors.Count - 1) ? colors.Count - 2 : a;
         int b = a + 1;
         Color color = Color.Lerp(colors[a], colors[b], (image.fillAmount - a * avg) / avg);
 

@@ -38,8 +38,7 @@ public class SavePencilLine {
     }
 
     Bean AddBean(Vector3 _point) {
-        Bean mb;
-        mb = new Bean();
+        Bean mb = new Bean();
 
         mb.id = 0;
         mb.points = new double[2];

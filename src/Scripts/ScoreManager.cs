@@ -127,7 +127,7 @@ public class ScoreManager : MonoBehaviour
         //计算当前安全系数
         safeLevel = Mathf.Abs(90 - Mathf.Abs(Mathf.Abs(nowDirIm.localEulerAngles.z % 180) - Mathf.Abs(bestDirIm.localEulerAngles.z % 180)));
         // 判断显示效果
-        safeLevelShow.fillAmount = nearWall>8?(float)safeLevel / 90:(float)safeLevel / 135;
+        safeLevelShow.fillAmount = nearWall>8?safeLevel / 90:safeLevel / 135;
         texts[16].text = "豆子数量:" + SM.beanCount;
         float seconds = takeTime % 60f;
         int minutes = (int)(takeTime / 60f);

@@ -153,7 +153,7 @@ public class SnakeManager : MonoBehaviour
         // 计算距离墙的最近值
         float left = Vector2.Distance(_a, topHead.transform.position);
         float right = Vector2.Distance(_b, topHead.transform.position);
-        nearWall = (float)((left < right) ? left : right);
+        nearWall = (left < right) ? left : right;
     }
     // Start is called before the first frame update
     void Start()
@@ -219,7 +219,7 @@ public class SnakeManager : MonoBehaviour
         topHead.dieTag = headDieTag;
         topHead.SM = this;
         topHead.poivtDistance = Vector2.Distance(startPoint, startPivot);
-        topHead.withPoivt = 31.4f / ((int)(Vector2.Distance((Vector2)startPoint, startPivot) * 100) / 100f * 6.28f);
+        topHead.withPoivt = 31.4f / ((int)(Vector2.Distance(startPoint, startPivot) * 100) / 100f * 6.28f);
         topHead.InitSelf();
         // 更新最前沿头到这里
         UpdateNextHead(topHead);
