@@ -34,22 +34,22 @@ public class FootGenerater : MonoBehaviour {
             return;
         MRandom.NextInit(mapIndex + MRandom.Next(0, 10000));
         Vector3 bestpoint = bestPath_line[MRandom.Next(0, bestPath_line.Count)];
-        Vector3 nomol = (bestpoint - _point).normalized;
+        Vector3 dir = (bestpoint - _point).normalized;
         float ran = MRandom.Next(0, Vector2.Distance(_point, bestpoint));
-        bestpoint = _point + nomol * ran;
+        bestpoint = _point + dir * ran;
 
-        int i0 = MRandom.Next(0, 10000);
-        if (i0 < 2666) {
+        int roll = MRandom.Next(0, 10000);
+        if (roll < 2666) {
             if (!Physics2D.CircleCast(bestpoint, 3, Vector2.zero, 0, mask))
                 Instantiate(footPrefabs[0], bestpoint, Quaternion.identity, beanParent)
                     .GetComponent<FoodBase>().Init(60f, Color.HSVToRGB(MRandom.Next(0f, 1f), 0.78431f, 1));
         }
-        else if (i0 < 5666) {
+        else if (roll < 5666) {
             if (!Physics2D.CircleCast(bestpoint, 3, Vector2.zero, 0, mask))
                 Instantiate(footPrefabs[1], bestpoint, Quaternion.identity, beanParent)
                     .GetComponent<FoodBase>().Init(60f, Color.HSVToRGB(MRandom.Next(0f, 1f), 0.78431f, 1));
         }
-        else if (i0 < 7666) {
+        else if (roll < 7666) {
             float maxD = float.MinValue;
             Vector3 vector = bestpoint;
             for (int i = 0; i < bestPath_line.Count; i++) {

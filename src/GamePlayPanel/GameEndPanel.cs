@@ -24,10 +24,10 @@ public class GameEndPanel : MonoBehaviour
 
 
     bool isBest;
-    public void ShowPanel(string _n, float _t, bool _isD, string _mn)
+    public void ShowPanel(string _name, float _time, bool _isDone, string _mapName)
     {
         this.gameObject.SetActive(true);
-        ShowData(_n, _t, _isD, _mn);
+        ShowData(_name, _time, _isDone, _mapName);
     }
 
 
@@ -39,12 +39,12 @@ public class GameEndPanel : MonoBehaviour
     }
 
 
-    void ShowData(string _n, float _t, bool _isD, string _mn)
+    void ShowData(string _name, float _time, bool _isDone, string _mapName)
     {
-        gameTime = _t;
-        isDone = _isD;
+        gameTime = _time;
+        isDone = _isDone;
 
-        playernameT.text = _n;
+        playernameT.text = _name;
 
         float seconds = gameTime % 60;
         int minutes = (int)(gameTime / 60);
@@ -52,10 +52,10 @@ public class GameEndPanel : MonoBehaviour
         timeT.text = hours.ToString("00") + ":" + (minutes % 60).ToString("00") + ":" + seconds.ToString("00.000");
 
         isDoneT.text = isDone ? "是" : "否";
-        mapNameT.text = _mn;
+        mapNameT.text = _mapName;
 
-        SavePencilLine.MLine ml = SavePencilLine.GetSaveMapInfo(_mn);
-        if (ml != null && ml.bestTimer != 0f && ml.bestTimer < _t)
+        SavePencilLine.MLine ml = SavePencilLine.GetSaveMapInfo(_mapName);
+        if (ml != null && ml.bestTimer != 0f && ml.bestTimer < _time)
         {
             bestName.text = ml.bestPlayerName;
             bestTalk.text = ml.talk;
@@ -79,7 +79,7 @@ public class GameEndPanel : MonoBehaviour
                 winShow[i].SetActive(true);
             }
             isBest = true;
-            bestName.text = _n;
+            bestName.text = _name;
             bestTalk.text = talkIF.text;
             bestTime.text = timeT.text;
         }

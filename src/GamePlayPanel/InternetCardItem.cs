@@ -20,20 +20,20 @@ public class InternetCardItem : MonoBehaviour
 
 
 
-    public void ShowSendMessItem(string _m, string _n)
+    public void ShowSendMessItem(string _mess, string _name)
     {
-        messsend.text = _m;
-        namesend.text = _n;
+        messsend.text = _mess;
+        namesend.text = _name;
     }
-    public void ShowGetMessItem(string _m, string _n)
+    public void ShowGetMessItem(string _mess, string _name)
     {
-        messget.text = _m;
-        nameget.text = _n;
+        messget.text = _mess;
+        nameget.text = _name;
     }
-    public void ShowGetCardItem(string _m, string _n)
+    public void ShowGetCardItem(string _mess, string _name)
     {
-        messCard.text = _m;
-        nameCard.text = _n;
+        messCard.text = _mess;
+        nameCard.text = _name;
 
     }
 

@@ -10,15 +10,15 @@ public class LoadPanel : MonoBehaviour
     public List<string> tips;
     int tipIndex = 0;
 
-    public void SetProcess(float va)
+    public void SetProcess(float value)
     {
-        image.fillAmount = va;
+        image.fillAmount = value;
     }
 
 
-    public void ShowPanel(List<string> tp)
+    public void ShowPanel(List<string> _tips)
     {
-        tips = tp;
+        tips = _tips;
         tipIndex = MRandom.Next(0, tips.Count);
         this.gameObject.SetActive(true);
         StartCoroutine(ShowTipText());

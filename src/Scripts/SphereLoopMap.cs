@@ -95,10 +95,10 @@ public class SphereLoopMap : MonoBehaviour
     /// <summary>
     /// 横向移动地板
     /// </summary>
-    private void GoHorizontal(Block block, DIR dIR)
+    private void GoHorizontal(Block block, DIR dir)
     {
         float x;
-        if (dIR == DIR.R)
+        if (dir == DIR.R)
             x = Mathf.RoundToInt(block.transform.localPosition.x) + BlockSize;
         else
             x = Mathf.RoundToInt(block.transform.localPosition.x) - BlockSize;
@@ -107,7 +107,7 @@ public class SphereLoopMap : MonoBehaviour
         List<Block> blockList = GetVertAll(block);
         // 获得另一个边界的方块
         Block otherDirBlock;
-        if (dIR == DIR.R)
+        if (dir == DIR.R)
             otherDirBlock = GetLastDirBlock(block, DIR.L);
         else
             otherDirBlock = GetLastDirBlock(block, DIR.R);
@@ -116,7 +116,7 @@ public class SphereLoopMap : MonoBehaviour
         // 获得这个边界上面的所有方块列表
         List<Block> otherDirBlockList = GetVertAll(otherDirBlock);
         List<Block> otherDirNotBlockList;
-        if (dIR == DIR.R)
+        if (dir == DIR.R)
         {
             otherDirNotBlockList = GetVertAll(otherDirBlock.Right.GetComponent<Block>());
         }
@@ -134,7 +134,7 @@ public class SphereLoopMap : MonoBehaviour
             otherDirBlockList[i].transform.localPosition = afterPos;
             dict.Add(VectInt(afterPos), otherDirBlockList[i].transform);
 
-            if (dIR == DIR.R)
+            if (dir == DIR.R)
             {
                 otherDirBlockList[i].GetComponent<Block>().Left = blockList[i].transform;
                 otherDirBlockList[i].GetComponent<Block>().Right = null;
@@ -154,10 +154,10 @@ public class SphereLoopMap : MonoBehaviour
     /// <summary>
     /// 纵向移动地板
     /// </summary>
-    private void GoVertical(Block block, DIR dIR)
+    private void GoVertical(Block block, DIR dir)
     {
         float y;
-        if (dIR == DIR.U)
+        if (dir == DIR.U)
             y = Mathf.RoundToInt(block.transform.localPosition.y) + BlockSize;
         else
             y = Mathf.RoundToInt(block.transform.localPosition.y) - BlockSize;
@@ -167,7 +167,7 @@ public class SphereLoopMap : MonoBehaviour
 
         // 获得另一个边界的方块
         Block otherDirBlock;
-        if (dIR == DIR.U)
+        if (dir == DIR.U)
             otherDirBlock = GetLastDirBlock(block, DIR.D);
         else
             otherDirBlock = GetLastDirBlock(block, DIR.U);
@@ -175,7 +175,7 @@ public class SphereLoopMap : MonoBehaviour
         // 获得这个边界上面的所有方块列表
         List<Block> otherDirBlockList = GetHoriAll(otherDirBlock);
         List<Block> otherDirNotBlockList;
-        if (dIR == DIR.U)
+        if (dir == DIR.U)
         {
             otherDirNotBlockList = GetHoriAll(otherDirBlock.Up.GetComponent<Block>());
         }
@@ -190,7 +190,7 @@ public class SphereLoopMap : MonoBehaviour
             Vector3 afterPos = new Vector3(otherDirBlockList[i].transform.localPosition.x, y, otherDirBlockList[i].transform.localPosition.z);
             otherDirBlockList[i].transform.localPosition = afterPos;
             dict.Add(VectInt(afterPos), otherDirBlockList[i].transform);
-            if (dIR == DIR.U)
+            if (dir == DIR.U)
             {
                 otherDirBlockList[i].GetComponent<Block>().Down = blockList[i].transform;
                 otherDirBlockList[i].GetComponent<Block>().Up = null;
@@ -285,9 +285,9 @@ public class SphereLoopMap : MonoBehaviour
     /// <summary>
     /// 获得边界方块
     /// </summary>
-    Block GetLastDirBlock(Block cur, DIR dIR)
+    Block GetLastDirBlock(Block cur, DIR dir)
     {
-        switch (dIR)
+        switch (dir)
         {
             case DIR.U:
                 while (cur.Up != null)
