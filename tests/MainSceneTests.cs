@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// The snake road (scene 0), M1–M6 of the jobs. Seed 1's corridor runs down to the right from the head at (21, 4);
+// The snake road (scene 0): boot, replay, steering, streaming, eating and dying. Seed 1's corridor runs down to the right from the head at (21, 4);
 // the click timings below were found by playing it.
 public class MainSceneTests
 {

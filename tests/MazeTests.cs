@@ -42,7 +42,7 @@ public class MazeTests
     }
 
     [Fact]
-    public void E1_LoadMazeCardOpensTheEditor()
+    public void LoadMazeCardOpensTheEditor()
     {
         OpenMaze();
         Assert.Contains("scene 1, cardType Maze", Play.Run("scene"));
@@ -53,7 +53,7 @@ public class MazeTests
     }
 
     [Fact]
-    public void E2_CurvePencilDrawsASmoothedLineAndSpendsInk()
+    public void CurvePencilDrawsASmoothedLineAndSpendsInk()
     {
         OpenMaze();
         Play.Press(Arc());
@@ -83,7 +83,7 @@ public class MazeTests
     }
 
     [Fact]
-    public void E3_StraightPencilKeepsTwoPointsAlongTheMainAxis()
+    public void StraightPencilKeepsTwoPointsAlongTheMainAxis()
     {
         OpenMaze();
         Play.Run("set PaintToolsPanel.straightToggle true");
@@ -94,7 +94,7 @@ public class MazeTests
     }
 
     [Fact]
-    public void E4_FitStartsANewLineOnAnExistingLinesPoint()
+    public void FitStartsANewLineOnAnExistingLinesPoint()
     {
         OpenMaze();
         Play.Drag(Arc());
@@ -105,7 +105,7 @@ public class MazeTests
     }
 
     [Fact]
-    public void E5_RubberLightsAndErasesALineAndABean()
+    public void RubberLightsAndErasesALineAndABean()
     {
         OpenMaze();
         Play.Run("set PaintToolsPanel.straightToggle true");
@@ -124,7 +124,7 @@ public class MazeTests
     }
 
     [Fact]
-    public void E6_MoveArrowsShiftTheLineAlongOneAxisOrFreely()
+    public void MoveArrowsShiftTheLineAlongOneAxisOrFreely()
     {
         OpenMaze();
         Play.Run("set PaintToolsPanel.straightToggle true");
@@ -144,7 +144,7 @@ public class MazeTests
     }
 
     [Fact]
-    public void E7_MoveScreenMovesTheStartAndPlantsABean()
+    public void MoveScreenMovesTheStartAndPlantsABean()
     {
         OpenMaze();
         PlaceHead(3, 3);
@@ -159,7 +159,7 @@ public class MazeTests
     }
 
     [Fact]
-    public void E8_GetPointSetsTheDrawingOffsetOnTheNextPress()
+    public void GetPointSetsTheDrawingOffsetOnTheNextPress()
     {
         OpenMaze();
         Play.Run("set PaintToolsPanel.getPoint true");
@@ -176,7 +176,7 @@ public class MazeTests
     }
 
     [Fact]
-    public void E9_ScreenSizeSetsTheLens()
+    public void ScreenSizeSetsTheLens()
     {
         OpenMaze();
         Play.Run("set PaintToolsPanel.screenSize 30", "frames 1");
@@ -185,7 +185,7 @@ public class MazeTests
     }
 
     [Fact]
-    public void E10_MapFilesSaveListShowDeleteAndClear()
+    public void MapFilesSaveListShowDeleteAndClear()
     {
         OpenMaze();
         Play.Run("set PaintToolsPanel.straightToggle true");
@@ -239,7 +239,7 @@ public class MazeTests
     }
 
     [Fact]
-    public void E11_PlayingAMapWinsOnTheLastBeanAndKeepsTheBest()
+    public void PlayingAMapWinsOnTheLastBeanAndKeepsTheBest()
     {
         PlayMaze(false);
         Assert.Contains("scene 0, cardType Game, gameType Maze", Play.Run("scene"));
@@ -277,7 +277,7 @@ public class MazeTests
     }
 
     [Fact]
-    public void E12_BackToTheMainScene()
+    public void BackToTheMainScene()
     {
         OpenMaze();
         Play.Run("call CardsSavePanel.OnClickBackMainCard", "frames 90");
@@ -285,7 +285,7 @@ public class MazeTests
     }
 
     [Fact]
-    public void E13_RoomButtonsSwitchInputsAndLockTheRoom()
+    public void RoomButtonsSwitchInputsAndLockTheRoom()
     {
         OpenMaze();
         RoomSystem room = Play.Get<RoomSystem>();

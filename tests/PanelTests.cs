@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// M7–M11: game over, pause, records, loading and the AI head, through the start
+// Game over, pause, records, loading and the AI head, through the start
 public class PanelTests
 {
     static MainCard Main { get { return CardManager.Instance.MainC; } }

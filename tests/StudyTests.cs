@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-// S1–S3: the study scene, opened from the main scene through the start
+// The study scene, opened from the main scene through the start
 public class StudyTests
 {
     static SnakeManager OpenStudy()
