@@ -59,8 +59,6 @@ public class MapController : MonoBehaviour
             dirController.densityV = densityV;
             dirController.startHight = startHight;
 
-            dirController.startHight = startHight;
-
             dirController.Init();
 
             for (int i = 0; i < densityV; i++)
@@ -231,23 +229,23 @@ public class MapController : MonoBehaviour
     {
         vector3s = PathControlPointGenerator(path);
 
-        List<Vector2> lifePath = new List<Vector2>();
+        List<Vector2> linePoints = new List<Vector2>();
 
         Vector3 vector = Interp(vector3s, 0);
         int SmoothAmount = path.Length * 30;
         line.positionCount = SmoothAmount + 1;
         line.SetPosition(0, vector);
-        lifePath.Add(vector);
+        linePoints.Add(vector);
         for (int i = 1; i <= SmoothAmount; i++)
         {
             float pm = (float)i / SmoothAmount;
             Vector3 point = Interp(vector3s, pm);
             line.SetPosition(i, point);
-            lifePath.Add(point);
+            linePoints.Add(point);
             vector = point;
         }
 
-        lineColl.points = lifePath.ToArray();
+        lineColl.points = linePoints.ToArray();
     }
 
     public static Vector2[] GetCurvePoints(Vector2[] path,int smooth = 30)
