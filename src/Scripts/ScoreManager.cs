@@ -104,15 +104,15 @@ public class ScoreManager : MonoBehaviour
         texts[15].text = "近墙距离:" + nearWall;
         worldDirIm.localEulerAngles = new Vector3(0, 0, Camera.main.transform.eulerAngles.z- 5);
         // 计算当前方向的指示角度
-        float angel = Vector2.Angle(nowDir, Vector2.up);
+        float angle = Vector2.Angle(nowDir, Vector2.up);
         float worldAngle = worldDirIm.localEulerAngles.z;
         if (nowDir.x < 0)
         {
-            nowDirIm.localEulerAngles = new Vector3(0, 0, angel - worldAngle);
+            nowDirIm.localEulerAngles = new Vector3(0, 0, angle - worldAngle);
         }
         else
         {
-            nowDirIm.localEulerAngles = new Vector3(0, 0, 360 - angel - worldAngle);
+            nowDirIm.localEulerAngles = new Vector3(0, 0, 360 - angle - worldAngle);
         }
         // 计算最佳方向的指示角度
         float bAngle = Vector2.Angle(bestDir, Vector2.up);
