@@ -144,12 +144,8 @@ public class SnakeManager : MonoBehaviour
         if (_currentWidth < bestBodyWidth)
         {
             bestBodyWidth = _currentWidth;
-            nowBodyWidth = _currentWidth;
         }
-        else
-        {
-            nowBodyWidth = _currentWidth;
-        }
+        nowBodyWidth = _currentWidth;
         // 计算距离墙的最近值
         float left = Vector2.Distance(_a, topHead.transform.position);
         float right = Vector2.Distance(_b, topHead.transform.position);
